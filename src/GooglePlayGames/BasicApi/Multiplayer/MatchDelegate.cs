@@ -1,0 +1,8 @@
+namespace GooglePlayGames.BasicApi.Multiplayer
+{
+    /// <summary>
+    /// Raised with a turn-based match. shouldAutoLaunch tells the handler whether to open the match
+    /// straight away.
+    /// </summary>
+    public delegate void MatchDelegate(TurnBasedMatch match, bool shouldAutoLaunch);
+}

@@ -1,0 +1,17 @@
+internal class LevelFinish : GameStat
+{
+    public string finishState;
+    public string difficulty;
+    public float timeSpent;
+
+    /// <summary>
+    /// Both enums are stored by name, and timeSpent is the duration the caller passes.
+    /// </summary>
+    public LevelFinish(DifficultyLevel difficultyLevel, FinishState isWinner, float timespent)
+        : base("level_finish")
+    {
+        difficulty = difficultyLevel.ToString();
+        finishState = isWinner.ToString();
+        timeSpent = timespent;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MissionPopup : IngamePopup {
+	public UILabel text;
+
+	public void SetText (string getShortTargetText) {
+		text.text = getShortTargetText;
+		// Closes itself 3000 ms after the text is set.
+		UIUtils.SetTimeout (Close, 3000);
+	}
+}

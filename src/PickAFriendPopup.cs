@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Shown by SendGiftPopup when no friend was checked.
+/// </summary>
+public class PickAFriendPopup : IngamePopup {
+}

@@ -1,0 +1,6 @@
+public abstract class PingCommand
+{
+    public virtual void DoCommand()
+    {
+    }
+}

@@ -1,0 +1,15 @@
+public class PingRequest : AbstractRequest
+{
+    public override string url
+    {
+        get
+        {
+            return "ping";
+        }
+    }
+
+    public override string Serialize()
+    {
+        return "{}";
+    }
+}

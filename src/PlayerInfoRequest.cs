@@ -1,0 +1,44 @@
+using Boomlagoon.JSON;
+
+/// <summary>
+/// Carries no fields. The body is always an empty JSON object, and only the path
+/// "account/playerInfo" varies the request.
+/// </summary>
+public class PlayerInfoRequest : AbstractRequest {
+
+    public PlayerInfoRequest() {}
+
+    public static PlayerInfoRequest Deserialize(string s)
+    {
+        return DeserializeJson(JsonObject.Parse(s));
+    }
+
+    public static PlayerInfoRequest DeserializeJson(JsonObject source)
+    {
+        if (source == null)
+        {
+            return null;
+        }
+        PlayerInfoRequest result = new PlayerInfoRequest();
+        return result;
+    }
+
+    public override string Serialize()
+    {
+        return SerializeJson().ToString();
+    }
+
+    public JsonObject SerializeJson()
+    {
+        JsonObject result = new JsonObject();
+        return result;
+    }
+
+    public override string url
+    {
+        get
+        {
+            return "account/playerInfo";
+        }
+    }
+}

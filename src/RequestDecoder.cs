@@ -1,0 +1,4 @@
+public abstract class RequestDecoder<T>
+{
+    public abstract string Serialize();
+}

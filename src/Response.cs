@@ -1,0 +1,8 @@
+class Response
+{
+}
+
+class InitResponse
+{
+    public long userId;
+}

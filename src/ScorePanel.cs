@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class ScorePanel : MonoBehaviour
+{
+    public UILabel score;
+
+    public UISprite star1;
+
+    public UISprite star2;
+
+    public UISprite star3;
+
+    public UISprite progressBar;
+
+    public UISprite progressBarFilled;
+
+    public int MaxWidth = 450;
+
+    /// <summary>
+    /// Thresholds are one star at target, two at 1.25× and three at 1.5×, and the bar spans 0 to
+    /// the three-star score. With target 1000 and MaxWidth 450, the stars sit at 300, 375 and 450,
+    /// and a score of 750 gives width 225.
+    /// </summary>
+    public void Sync()
+    {
+        int currentScore = (int)The.gameLogic.score;
+        int targetScore = The.Level.TargetScore;
+
+        float star2Score = targetScore * 1.25f;
+        float star3Score = targetScore * 1.50f;
+
+        score.text = currentScore.ToString();
+
+        The.Level.SetStarsActive(currentScore, star1, star2, star3);
+
+        if (progressBar != null)
+        {
+            float maxScore1 = currentScore/star3Score;
+            float maxScore2 = targetScore/star3Score;
+            float maxScore3 = star2Score/star3Score;
+            float maxScore4 = star3Score/star3Score;
+            // Capped at MaxWidth once the score passes the three-star threshold.
+            progressBar.width = (int)Mathf.Min(MaxWidth, MaxWidth*maxScore1);
+            star1.transform.localPosition = new Vector3(MaxWidth*maxScore2, star1.transform.localPosition.y, star1.transform.localPosition.z);
+            // All stars share star1's y and z.
+            star2.transform.localPosition = new Vector3(MaxWidth*maxScore3, star1.transform.localPosition.y, star1.transform.localPosition.z);
+            star3.transform.localPosition = new Vector3(MaxWidth*maxScore4, star1.transform.localPosition.y, star1.transform.localPosition.z);
+        }
+
+        if (progressBarFilled != null)
+        {
+            float maxScore1 = currentScore / star3Score;
+            // Mathf.Lerp clamps t, so the fill stays between 0 and 1.
+            progressBarFilled.fillAmount = Mathf.Lerp(0f, 1f, maxScore1);
+
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using Boomlagoon.JSON;
+
+/// <summary>
+/// type stays an unchecked string. balance is narrowed to int, while secondsTillNext keeps the full
+/// long.
+/// </summary>
+public class W : RequestDecoder<W>
+{
+	public string type;
+	public int balance;
+	public long secondsTillNext;
+
+	public W()
+	{
+	}
+	
+	public static W Deserialize(string s)
+	{
+		return DeserializeJson(JsonObject.Parse(s));
+	}
+
+	public static W DeserializeJson(JsonObject source)
+	{
+		if (source == null)
+		{
+			return null;
+		}
+		
+		return new W
+		{
+			type = source.GetString("type"),
+			balance = (int)source.GetLong("balance"),
+			secondsTillNext = source.GetLong("secondsTillNext")
+		};
+	}
+
+	public override string Serialize()
+	{
+		return SerializeJson().ToString();
+	}
+
+	public JsonObject SerializeJson()
+	{
+		return new JsonObject
+		{
+			{"type", type},
+			{"balance", balance},
+			{"secondsTillNext", secondsTillNext}
+		};
+	}
+}
