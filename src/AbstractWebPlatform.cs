@@ -89,8 +89,8 @@ abstract class AbstractWebPlatform : AbstractPaymentService
             {
                 try
                 {
-                    List<Wealth> wealths = WWWRequestEncoder.DecodeResponseArray<Wealth>(request1,Wealth.DeserializeJson);
-                    foreach (Wealth w in wealths)
+                    List<W> wealths = WWWRequestEncoder.DecodeResponseArray<W>(request1,W.DeserializeJson);
+                    foreach (W w in wealths)
                     {
                         WealthType wealthType = (WealthType) Enum.Parse(typeof (WealthType), w.type);
                         The.IntegrationService.Set(wealthType, w.balance);

@@ -77,7 +77,7 @@ public abstract class CandyObject : MonoBehaviour
 
 	protected abstract bool ActvateOnSwapPrivate(CandyObject b);
 
-	public void BurnCoroutine(bool scores, bool lineBurn)
+	public void BurnCoroutine(bool scores = true, bool lineBurn = false)
 	{
 		if (!activatedThis && !activationDisabled)
 		{
@@ -116,7 +116,7 @@ public abstract class CandyObject : MonoBehaviour
 		The.gameLogic.OnCreateCandy(GetKind(), GetColor());
 	}
 
-	internal void AnimateIn(float time)
+	internal void AnimateIn(float time = 0f)
 	{
 		Invoke("Animate", time);
 	}
@@ -195,7 +195,7 @@ public abstract class CandyObject : MonoBehaviour
 		return other == null ? null : other.candy;
 	}
 
-	public void SetCell(Cell newCell, Action onReady, bool bounce, bool forced)
+	public void SetCell(Cell newCell, Action onReady = null, bool bounce = true, bool forced = false)
 	{
 		SetCellRaw(newCell);
 		NormalizePosition(onReady, bounce, forced);
@@ -459,6 +459,13 @@ public abstract class CandyObject : MonoBehaviour
 		}
 	}
 
+	// Older call form: burning plays the kill effect. processGravity needs no flag: a piece still locked by
+	// its combo is only marked (never forced), so its cell stays filled until UnlockThis kills it.
+	public void CandyKill(bool burning = false, bool processGravity = true)
+	{
+		CandyKill(false, true, burning);
+	}
+
 	public virtual void Kill()
 	{
 		CandyKill(false, true, true);
@@ -577,7 +584,7 @@ public abstract class CandyObject : MonoBehaviour
 		The.gameLogic.OnNeighbourKilled(Cell.column, Cell.row);
 	}
 
-	public void KillSilent(bool stopCoroutines, bool effect)
+	public void KillSilent(bool stopCoroutines = true, bool effect = false)
 	{
 		if (killed)
 		{

@@ -129,7 +129,7 @@ public class CandyObjectTouch : MonoBehaviour {
 				}
 				
 				if (!Activate) {
-					neighbour.NormalizePosition (null, quick: false, force: true);
+					neighbour.NormalizePosition (null, false, true);
 				} else {
 					SoundUtils.PlaySound (SoundFxManager.instance.ShiftTheGem, 1f);
 				}
@@ -137,7 +137,7 @@ public class CandyObjectTouch : MonoBehaviour {
 		}
 
 		if (!Activate) {
-			candy.NormalizePosition (null, quick: false, force: true);
+			candy.NormalizePosition (null, false, true);
 			The.gameLogic.ResetHintTimer();
 			SoundUtils.PlaySound (SoundFxManager.instance.wrongMoveSound, 1);
 		}

@@ -165,7 +165,7 @@ public class Cell
                CellConfig.cellKind != CellKind.Chocolate;
     }
 
-    public void AddMegaCandy(Vector3? newPosition, bool silent)
+    public void AddMegaCandy(Vector3? newPosition = null, bool silent = false)
     {
         GameObject mega_candy_prefabs = GamePrefabs.instance.universalPlayingObjectPrefab;
         GameObject mega_candy_object = The.gameLogic.AddChild(mega_candy_prefabs, newPosition != null ? newPosition.Value : position);
@@ -181,7 +181,7 @@ public class Cell
         joker_candy.ManualStart(this);
     }
 
-    public void AddLineCandy(ColorKind? color, LineCandyOrientation? orientation, Vector3? newPosition, bool silent, bool effect = true)
+    public void AddLineCandy(ColorKind? color, LineCandyOrientation? orientation, Vector3? newPosition = null, bool silent = false, bool effect = true)
     {
         if (color == null)
         {
@@ -239,7 +239,7 @@ public class Cell
         }
     }
 
-    public void AddNormalCandy(ColorKind? color, Vector3? newPosition, CellConfig initialConfig)
+    public void AddNormalCandy(ColorKind? color = null, Vector3? newPosition = null, CellConfig initialConfig = null)
     {
         if (color == null)
         {

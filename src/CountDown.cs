@@ -80,22 +80,13 @@ public class CountDown : IgnoreTimeScale
             myTimer -= realTimeDelta;
             if (myTimer <= 0)
             {
-                timerEnabled = false;
+                invisibleTimerEnabled = false;
                 if (action != null)
                 {
                     action();
                 }
             }
             myLabel.text = string.Format("{0:0}:{1:00}", 0, 0);
-        }
-        else
-        {
-            // With both timers off, this branch runs every frame and invokes action each time.
-            Debug.Log("Timer finished:" + action);
-            if (action != null)
-            {
-                action();
-            }
         }
     }
 

@@ -3,7 +3,7 @@ public static class EnumHelper
 	/// <summary>
 	/// 1 to 5 follow the campaign unlock order; any other value gives 0.
 	/// </summary>
-	public static int CampaignToInt(Campaign c)
+	public static int CampaignToInt(this Campaign c)
 	{
 		switch (c)
 		{

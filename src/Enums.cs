@@ -8,7 +8,9 @@ public enum PartnerKind
     Soomla, Ok, Vk, Kongregate, Moimir,
     Samsung, Nopay, Fog, NotDoppler, DalderioStandalone,
     SoditaMobile, WildTangent, OkAndroid, Unknown, UC,
-	NetDragon, WeChat, PlaystoreAndroid, Amazon, Draugiem, AppStoreiOS, MiniJ, ToomkyGames, GooglePlus, WindowsPhone
+	NetDragon, WeChat, PlaystoreAndroid, Amazon, Draugiem, AppStoreiOS, MiniJ, ToomkyGames, GooglePlus, WindowsPhone,
+	Steam, XsollaPay, XsollaPay2, PayPalPay, AppStore, Odnoklassniki, VKontakte, Standalone, WebPlayer, Desktop,
+	ChinaSocial, Mailru, Mobile, GoogleWallet, GoogleWallet2, GoogleWalletGames, OdnoklassnikiMobile, ChinaMobile, MiniPlay, CenterGame
 }
 
 public enum GoldPack
@@ -38,7 +40,8 @@ public enum PublisherKind
 	EvaVk,
 	Kongregate,
 	MiniJ,
-	ToomkyGames
+	ToomkyGames,
+	DaldeRio, AlsaRia, MelveZa, FogAd, Sandbox
 }
 
 public enum CellKind
@@ -393,7 +396,7 @@ public enum MultiplayerGameType
 
 public enum LineCandyOrientation { Vertical, Horizontal };
 
-internal enum GameKind { Dev, Campaign };
+internal enum GameKind { Dev, Campaign, Endless };
 
 /// <summary>
 /// The three mobile tiers come first, at 0 to 2, and the desktop tiers follow at 3 to 6.

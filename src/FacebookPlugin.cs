@@ -157,7 +157,7 @@ internal class FacebookPlugin : ProxyPaymentService
 					if (localProgress != null)
 						StartCoroutine(The.IntegrationService.ShowMergeDialog(localProgress, "local save", saveInfo));
 					else if (saveInfo != null)
-						The.IntegrationService.ResolveMergeDialogAsServer(saveInfo);
+						The.IntegrationService.ResolveMergeDialogAsServer(saveInfo, null);
 					Debug.Log("Local save hash: " + localHash + ", remote: " + (saveInfo != null
 						                                                           ? saveInfo.saveHash
 						                                                           : "none"));
@@ -214,7 +214,7 @@ internal class FacebookPlugin : ProxyPaymentService
 		Debug.Log("Will sync " + friendRequests.Count + " friends");
 		StartCoroutine(
 		               The.IntegrationService.SendPostRequestArray(
-			               The.IntegrationService.SyncFriendsRequest(), new List<AbstractRequest>(friendRequests),
+			               The.IntegrationService.SyncFriendsRequest(null), new List<AbstractRequest>(friendRequests),
 			               request =>
 			{
 				Debug.Log("Sync my friends done");

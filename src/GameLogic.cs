@@ -208,13 +208,13 @@ public class GameLogic : MonoBehaviour
             if (cell.CanFill())
             {
                 ColorKind? color = null;
-                // None is passed as null, which leaves the colour to FillCandy.
-                if (cell.CellConfig.startColor != ColorKind.None)
+                // Random is passed as null, which leaves the colour to FillCandy.
+                if (cell.CellConfig.startColor != ColorKind.Random)
                 {
                     color = cell.CellConfig.startColor;
                 }
 
-                cell.FillCandy(startItem: cell.CellConfig.startItem, color: color, modifyGenrator: true, config: cell.CellConfig);
+                cell.FillCandy(null, cell.CellConfig.startItem, color, true, cell.CellConfig);
             }
         }
 
@@ -981,7 +981,7 @@ public class GameLogic : MonoBehaviour
                 bool effect;
                 if (orientation == LineCandyOrientation.Horizontal)
                 {
-                    // skipEffect is true only the first time a row (or column) is picked in this
+                    // effect is true only the first time a row (or column) is picked in this
                     // sequence.
                     effect = !rows[victimCell.row];
                     rows[victimCell.row] = true;
@@ -991,7 +991,7 @@ public class GameLogic : MonoBehaviour
                     effect = !cols[victimCell.column];
                     cols[victimCell.column] = true;
                 }
-                victimCell.AddLineCandy(color == ColorKind.None ? null : (ColorKind?)color, orientation, skipEffect: effect);
+                victimCell.AddLineCandy(color == ColorKind.Random ? null : (ColorKind?)color, orientation, effect: effect);
 
                 yield return new WaitForSeconds(delay);
                 // Delays shrink by 5% each step: 0.2, 0.19, 0.1805 seconds, and so on.
@@ -1208,6 +1208,12 @@ public class GameLogic : MonoBehaviour
 
     public void Lose(LostCondition lostCondition)
     {
+        // Lose runs once, like Win: a later quit or lost check does not end the level again.
+        if (gameEnded)
+        {
+            return;
+        }
+
         Debug.Log("LOSE!");
         gameEnded = true;
         finishState = FinishState.Lose;
@@ -1384,7 +1390,7 @@ public class GameLogic : MonoBehaviour
             }
         }
         // Spawns at row -1, one row above the board, in the same column.
-        cell.AddNormalCandy(spawnWorldPosition: Cell.GetTargetPosition(cell.column, -1));
+        cell.AddNormalCandy(newPosition: Cell.GetTargetPosition(cell.column, -1));
     }
 
     public GameObject AddChild(GameObject prefab, Vector3 localPosition)
@@ -1825,7 +1831,7 @@ public class GameLogic : MonoBehaviour
 
     #region Support
 
-    public static string GetSpriteCell(CellKind startItem, ColorKind startColor = ColorKind.None)
+    public static string GetSpriteCell(CellKind startItem, ColorKind startColor = ColorKind.Random)
     {
         switch (startItem)
         {
@@ -1849,7 +1855,7 @@ public class GameLogic : MonoBehaviour
         }
     }
 
-    public static string GetSprite(ItemKind startItem, ColorKind startColor = ColorKind.None)
+    public static string GetSprite(ItemKind startItem, ColorKind startColor = ColorKind.Random)
     {
         switch (startItem)
         {

@@ -43,6 +43,11 @@ public class GameStat : AbstractRequest
     }
 
 
+    public GameStat(GameStateReportType type) : this(0)
+    {
+    }
+
+
     public GameStat(string evnt)
     {
         if (IntegrationService.IntegrationServiceExists() && IntegrationService.PaymentServiceExists())

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Boomlagoon.JSON;
 
 /// <summary>
@@ -8,6 +9,9 @@ public class GiftResponse : RequestDecoder<GiftResponse> {
     public string sender;
     public string uid;
     public GiftType type;
+    // The reply to a sent gift: result 0 is success, with the bonuses it earned.
+    public int result;
+    public List<BonusResponse> bonuses;
 
     public GiftResponse() {}
 
@@ -28,6 +32,14 @@ public class GiftResponse : RequestDecoder<GiftResponse> {
         // The type arrives as an enum name with non-ASCII characters encoded. A missing or unknown
         // name makes Enum.Parse throw.
         result.type = (GiftType) System.Enum.Parse(typeof(GiftType), Utils.DecodeEncodedNonAsciiCharacters(source.GetString("type"))); 
+        result.result = (int) source.GetLong("result");
+        JSONArray bonuses = source.GetArray("bonuses");
+        if (bonuses != null)
+        {
+            result.bonuses = new List<BonusResponse>();
+            foreach (JSONValue element in bonuses)
+                result.bonuses.Add(BonusResponse.DeserializeJson(element.Obj));
+        }
         return result;
     }
 

@@ -308,6 +308,12 @@ public class GuiBase
         }
     }
 
+    // No profile popup exists: the friend's name is shown in a plain notice.
+    public static void FriendProfilePopup(FriendInfo friendInfo)
+    {
+        ConfirmPopup(friendInfo.GetFullName());
+    }
+
     /// <summary>
     /// Without a player the menu is loaded instead; a null config is checked against Campaign.None.
     /// </summary>

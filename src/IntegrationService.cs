@@ -216,6 +216,21 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         InitSystem();
     }
 
+    // Partner and its config change together; the service is replaced as in ReInitPayments, but the
+    // auth flow is not restarted (InitSystemCoroutine, one caller, waits for the new service itself).
+    public void SwitchPaymentSystem(PartnerKind partner)
+    {
+        PartnerSetup.Partner = partner;
+        PartnerSetup.CurrentPartnerConfig = PartnerSetup.Partners[partner];
+        Destroy(GetComponent<AbstractPaymentService>());
+
+        The.paymentService = PaymentSystemFactory.CreatePaymentService(gameObject, defaultPurchaseCallback, this, string.Empty, true);
+        The.paymentService.ParseParams(string.Empty);
+        The.paymentService.Init(defaultPurchaseCallback, this, string.Empty);
+
+        callback.OnPaymentSystemInit();
+    }
+
     /// <summary>
     /// Only the Master instance initialises. A repeat call keeps the existing services and wealth,
     /// swaps in the new callback, and replays the ready notification and pending popups.
@@ -524,7 +539,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             callback.OnConnectionFailed("Failed to authorize");
             Ready = true;
 
-			StatisticCollector.Error(LogType.Warning, "FailedToAuthorize");
+			StatisticCollector.Error(LogType.Warning, "FailedToAuthorize", string.Empty, false);
             
             yield break;
         }
@@ -1630,7 +1645,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         OnRubiesChanged();
     }
 
-    public void SaveProgress(String saveText, String desc, string currentHash, bool overwrite, int format)
+    public void SaveProgress(String saveText, String desc, string currentHash, bool overwrite = false, int format = GlobalSetup.CurrentSaveFormatVersion)
     {
         StartCoroutine(SaveProgressCoroutine(saveText, desc, currentHash, overwrite, format));
     }

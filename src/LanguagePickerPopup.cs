@@ -14,8 +14,8 @@ public class LanguagePickerPopup : IngamePopup {
 
 		List<Language> allowedLanguageList = new List<Language>();
 		foreach (Language currentLang in languages) {
-			// Unknown and All are never offered as choices.
-			if (LanguageConfig.IsLanguageAllowed (currentLang) && currentLang != Language.Unknown && currentLang != Language.All) {
+			// None and All are never offered as choices.
+			if (LanguageConfig.IsLanguageAllowed (currentLang) && currentLang != Language.None && currentLang != Language.All) {
 				allowedLanguageList.Add (currentLang);
 			}
 		}

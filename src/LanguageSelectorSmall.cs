@@ -242,7 +242,7 @@ public class LanguageSelectorSmall : MonoBehaviour
 		else if (IntegrationService.IntegrationServiceExists())
 		{
 			// Lives-full notifications are turned off before quitting.
-			The.IntegrationService.NotifyWhenLivesFull(notify: false);
+			Notifications.RemoveAllLocalNotifications();
 			Application.Quit();
 		}
 		else

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 
-public enum LineCandyOrientation {
-	Horizontal, Vertical
-}
-
 
 /// <summary>
 /// Coloured candy that, when burned, clears its row or its column outward from its own cell.
@@ -16,9 +12,10 @@ public class LineCandy : ColorCandy {
 
 	public void ManualStart (Cell cell, ColorKind color, LineCandyOrientation orientation, bool silent, bool effect)
 	{
-		this.ManualStart (cell, color);
+		// Set first: placing the candy may burn it at once, and BurnPrivate reads both.
 		this.orientation = orientation;
 		this.effect = effect;
+		this.ManualStart (cell, color);
 		if (!silent) {
 			SoundUtils.PlaySound(SoundFxManager.instance.TransformToLine, 1);
 		}

@@ -7,8 +7,9 @@ public class ScoresPanel : TargetItem
 
     public override void SetNewCount()
     {
-        // The score is cast to int, which drops any fraction.
-        newCount = (int)The.gameLogic.score;
+        // Points still missing, so 0 or less means done as in TargetItem. The score is cast to
+        // int, which drops any fraction.
+        newCount = The.Level.TargetScore - (int)The.gameLogic.score;
     }
 
     public override void SyncLabels()

@@ -8,7 +8,7 @@ public static class ShareFunctions
 
         string urlPath = "wallImages50x50/";
 
-        if (sizeImage == ShareImageSize.Big)
+        if (sizeImage == ShareImageSize.Standart)
         {
             switch (lang)
             {

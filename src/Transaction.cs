@@ -48,6 +48,9 @@ public class Transaction : AbstractRequest
 		};
 	}
 	
+	// Only sent inside ReportTransactionsRequest, so it has no path of its own.
+	public override string url { get { return string.Empty; } }
+
 	public override string Serialize()
 	{
 		return SerializeJson().ToString();

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The project's base MonoBehaviour.
+/// </summary>
+public class Script : MonoBehaviour
+{
+}
