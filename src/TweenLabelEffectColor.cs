@@ -16,8 +16,7 @@ public class TweenLabelEffectColor : UITweener
         {
             label = GetComponent<UILabel>();
         }
-        label.effectColor = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor,
-            from.b + (to.b - from.b) * factor, from.a + (to.a - from.a) * factor);
+        label.effectColor = Color.Lerp(from, to, factor);
     }
 
     public static TweenLabelEffectColor Begin(GameObject go, float duration, Color color)

@@ -34,7 +34,6 @@ public class WorldMapLogic : MonoBehaviour, IntegrationCallback
 		ScreenManager sm = GetComponent<ScreenManager>();
 		sm.onScreenSizeChanged = ResizeScreen;
 		ResizeScreen();
-		GuiBase.ShowWorldMapPopup(Session.Progress.GetMaxUnlockedCampaign(), false);
 	}
 
 	public void ResizeScreen()
@@ -70,6 +69,8 @@ public class WorldMapLogic : MonoBehaviour, IntegrationCallback
 			The.IntegrationService.PaymentService.SyncFriends("[{\"uid\":\"100000000000001\",\"name\":\"Jane Sample\",\"photo\":\"https://graph.facebook.com/100000000000001/picture\",\"lastName\":\"\"}]");
 		}
 		ShowButtons();
+		// The map opens once the save is loaded.
+		GuiBase.StartCampaignsPopup();
 	}
 
 	public void OnRubiesChanged()

@@ -94,6 +94,9 @@ public enum TextureWrapMode { Repeat, Clamp }
 [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+public sealed class RequireComponent : Attribute {
+    internal readonly Type type;
+    public RequireComponent(Type t) { type = t; }
+}
 
 }

@@ -56,6 +56,8 @@ public sealed class GameObject : Object {
 
     public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
     public Component AddComponent(Type type) {
+        foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            if (GetComponent(r.type) is null) AddComponent(r.type);
         var c = AddComponentRaw(type);
         (c as MonoBehaviour)?.UpdateState();
         return c;

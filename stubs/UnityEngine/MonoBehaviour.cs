@@ -78,9 +78,11 @@ public sealed class Coroutine : YieldInstruction {
     object wait;       // what the last step yielded: null, a WaitForSeconds, or a Coroutine
     float until;
     Coroutine waiter;  // the coroutine waiting for this one; it goes on as soon as this one ends
+    int frame = -1;    // the frame of the last step: a routine goes on at most once a frame
 
     internal bool Ready {
         get {
+            if (frame == Time.frameCount) return false;
             if (wait is Coroutine c) return c.done;
             if (wait is WaitForSeconds) return Time.time >= until - 1E-04f;
             return true;
@@ -90,6 +92,7 @@ public sealed class Coroutine : YieldInstruction {
     // Runs the routine to its next yield. A nested IEnumerator runs as a child coroutine that this one waits for;
     // a child that is already finished is passed at once.
     internal void Step() {
+        frame = Time.frameCount;
         while (!done) {
             if (owner.destroyed) { done = true; return; }
             object y;

@@ -65,7 +65,7 @@ public class Object {
         var root = CopyTree(src, null, map);
         root.objName = src.objName + "(Clone)";
         foreach (var pair in map.ToList())
-            if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
+            if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
         if (position.HasValue) root.transform.localPosition = position.Value;
         if (rotation.HasValue) root.transform.localRotation = rotation.Value;
         root.template = false;
@@ -74,7 +74,7 @@ public class Object {
     }
 
     static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map) {
-        var go = new GameObject(src.objName, true) { activeSelf_ = src.activeSelf_, layer = src.layer };
+        var go = new GameObject(src.objName, parent is null) { activeSelf_ = src.activeSelf_, layer = src.layer };
         map[src] = go;
         map[src.transform] = go.transform;
         var t = go.transform;

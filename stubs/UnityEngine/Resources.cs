@@ -73,9 +73,14 @@ static class Prefab {
 
     static Type FindType(string name) {
         if (types.TryGetValue(name, out var t)) return t;
-        var asms = AppDomain.CurrentDomain.GetAssemblies();
-        t = asms.Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
-            ?? asms.Select(a => a.GetType("UnityEngine." + name)).FirstOrDefault(x => x != null);
+        for (int pass = 0; pass < 2 && t == null; pass++) {
+            if (pass == 1)   // the game's assembly may not be loaded yet: load what the loaded ones reference
+                foreach (var r in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetReferencedAssemblies()).ToList())
+                    try { Assembly.Load(r); } catch (Exception) { }
+            var asms = AppDomain.CurrentDomain.GetAssemblies();
+            t = asms.Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
+                ?? asms.Select(a => a.GetType("UnityEngine." + name)).FirstOrDefault(x => x != null);
+        }
         return types[name] = t;
     }
 
