@@ -65,8 +65,40 @@ public static class Scenes
         if (popups == null)
         {
             popups = popupTypes.Select(t => new PrefabConfig { Prefab = Prefab(t.Name, typeof(UIPanel), t) }).ToList();
+            WorldMap map = popups[0].Prefab.GetComponent<WorldMap>();
+            map.Campaign1Map = Map(Campaign.FirstCampaign);
+            map.Campaign2Map = Map(Campaign.SecondCampaign);
+            map.Campaign3Map = Map(Campaign.ThirdCampaign);
+            map.Campaign4Map = Map(Campaign.FourthCampaign);
+            map.Campaign5Map = Map(Campaign.Update);
         }
         return popups;
+    }
+
+    // A campaign's map: its texture and a level button for each of its levels.
+    static GameObject Map(Campaign campaign)
+    {
+        AllLevels.Fill();
+        GameObject map = Runtime.NewTemplate(campaign + "Map");
+        map.AddComponent<UIPanel>();
+        Child(map, "Texture", typeof(UITexture));
+        GameObject buttons = Child(map, "LevelButtons");
+        foreach (LevelConfig level in CampaignSetup.Campaigns[campaign].Levels)
+        {
+            LevelButtonNewLoader loader = Child(buttons, "Loader", typeof(LevelButtonNewLoader)).GetComponent<LevelButtonNewLoader>();
+            loader.levelIndex = level.Index;
+            loader.campaign = campaign;
+            loader.levelButton = Child(loader.gameObject, "Level" + level.Index, typeof(BoxCollider), typeof(UIButton), typeof(LevelButtonNew)).GetComponent<LevelButtonNew>();
+        }
+        return map;
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        foreach (Type type in components) Fill(go.AddComponent(type), true);
+        return go;
     }
 
     static GameObject New(string name, params Type[] components)
@@ -100,11 +132,11 @@ public static class Scenes
     static void Fill(Component owner, bool inTemplate, int depth = 0)
     {
         Type type = owner.GetType();
-        if (type.Assembly != typeof(GameLogic).Assembly || depth > 3) return;
+        if ((type.Assembly != typeof(GameLogic).Assembly && type.Namespace != null) || depth > 3) return;
         foreach (FieldInfo f in Fields(type))
         {
             if (f.GetValue(owner) != null && !(f.GetValue(owner) is IList list && list.Count == 0)) continue;
-            bool prefab = !inTemplate && (f.Name.ToLower().Contains("prefab") || owner is GamePrefabs);
+            bool prefab = f.Name.ToLower().Contains("prefab") || owner is GamePrefabs;
             Type ft = f.FieldType;
             if (ft.IsArray && Blank(ft.GetElementType()))
             {
@@ -126,7 +158,7 @@ public static class Scenes
     static bool Blank(Type t)
     {
         return t == typeof(GameObject) || t == typeof(AudioClip) || t == typeof(Texture2D) || t == typeof(Texture)
-            || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(LevelConfig));
+            || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(LevelConfig) && t != typeof(CampaignMap));
     }
 
     static object Make(Component owner, string name, Type t, bool prefab, int depth)
@@ -147,6 +179,8 @@ public static class Scenes
         }
         if (t == typeof(GameObject)) return go;
         if (t == typeof(Transform)) return go.transform;
+        // Things that are dragged or tapped have a collider.
+        if (t == typeof(UIDragScrollView) || t == typeof(UIButton) || t == typeof(UIToggle)) go.AddComponent<BoxCollider>();
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
         return c;
