@@ -144,6 +144,10 @@ public static class Scenes
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(owner, f.Name + i, ft.GetElementType(), prefab, depth), i);
                 f.SetValue(owner, a);
             }
+            else if (ft == typeof(Color[]))
+            {
+                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToArray());
+            }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
                 f.SetValue(owner, new List<AudioClip> { new AudioClip() });
@@ -171,6 +175,8 @@ public static class Scenes
             go = Runtime.NewTemplate(name);
             // Bombs carry their component on the prefab (Cell.AddFantikCandy fetches it).
             if (name.StartsWith("fantikPrefabs")) go.AddComponent<FantikCandy>();
+            // Pieces and effects draw through a renderer child.
+            if (owner is GamePrefabs) Child(go, "sprite", typeof(SpriteRenderer));
         }
         else
         {
