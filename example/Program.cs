@@ -21,6 +21,10 @@ public static class Scenes
         typeof(SendGiftPopup), typeof(GiftNotSentTimerPopup), typeof(GiftNotSentInvitePopup),
     };
     static List<PrefabConfig> popups;
+    // Popup buttons that the art wires to a method of the popup (popup type, method).
+    static readonly Dictionary<Type, string> artButtons = new Dictionary<Type, string> {
+        { typeof(BuySpellPopup), "Buy" }, { typeof(SpellPopup), "CastBooster" },
+    };
 
     public static void Load(int index)
     {
@@ -51,7 +55,12 @@ public static class Scenes
         Object("SoundFxManager", typeof(SoundFxManager));
         Object("GamePrefabs", typeof(GamePrefabs));
         Object("GuiBasePrefabs", typeof(GuiBasePrefabs));
-        Object("GameGUI", typeof(ScreenManager), typeof(GameGui));
+        GameObject gui = Object("GameGUI", typeof(ScreenManager), typeof(GameGui));
+        // The level's booster buttons, one a spell.
+        foreach (SpellKind kind in Enum.GetValues(typeof(SpellKind)))
+        {
+            if (kind != SpellKind.None) Child(gui, "Booster" + kind, typeof(BoxCollider), typeof(UIButton), typeof(BoosterButton)).GetComponent<BoosterButton>().spellKind = kind;
+        }
         GameObject logic = New("GameLogic", typeof(GameLogic));
         GameLogic gameLogic = logic.GetComponent<GameLogic>();
         gameLogic.prefabConfig = Popups();
@@ -65,6 +74,11 @@ public static class Scenes
         if (popups == null)
         {
             popups = popupTypes.Select(t => new PrefabConfig { Prefab = Prefab(t.Name, typeof(UIPanel), t) }).ToList();
+            foreach (var b in artButtons)
+            {
+                GameObject prefab = popups.First(p => p.Prefab.GetComponent(b.Key) != null).Prefab;
+                Child(prefab, b.Value + "Button", typeof(BoxCollider), typeof(UIButton), typeof(ArtButton)).GetComponent<ArtButton>().method = b.Value;
+            }
             WorldMap map = popups[0].Prefab.GetComponent<WorldMap>();
             map.Campaign1Map = Map(Campaign.FirstCampaign);
             map.Campaign2Map = Map(Campaign.SecondCampaign);
@@ -144,9 +158,10 @@ public static class Scenes
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(owner, f.Name + i, ft.GetElementType(), prefab, depth), i);
                 f.SetValue(owner, a);
             }
-            else if (ft == typeof(Color[]))
+            else if (ft == typeof(Color[]) || ft == typeof(List<Color>))
             {
-                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToArray());
+                Color[] white = Enumerable.Repeat(Color.white, 7).ToArray();
+                f.SetValue(owner, ft.IsArray ? white : (object)white.ToList());
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
@@ -175,8 +190,8 @@ public static class Scenes
             go = Runtime.NewTemplate(name);
             // Bombs carry their component on the prefab (Cell.AddFantikCandy fetches it).
             if (name.StartsWith("fantikPrefabs")) go.AddComponent<FantikCandy>();
-            // Pieces and effects draw through a renderer child.
-            if (owner is GamePrefabs) Child(go, "sprite", typeof(SpriteRenderer));
+            // Pieces and effects draw through a renderer child; effects are timed by their particle system.
+            if (owner is GamePrefabs) { Child(go, "sprite", typeof(SpriteRenderer)); go.AddComponent<ParticleSystem>(); }
         }
         else
         {
@@ -201,6 +216,17 @@ public static class Scenes
                 if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
             }
         }
+    }
+}
+
+// A button the art wires to a method of its popup: a tap calls it on the popup.
+public class ArtButton : MonoBehaviour
+{
+    public string method;
+
+    void OnClick()
+    {
+        transform.parent.SendMessage(method);
     }
 }
 

@@ -549,6 +549,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         if (!Progress.HasSave())
         {
             The.paymentService.OnFirstRun();
+            // The starting wealth is kept, so the next scene's service reads it back.
+            SaveCurrentState();
         }
 
         //Process local save
