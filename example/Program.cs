@@ -26,6 +26,7 @@ public static class Scenes
     {
         Runtime.Reset();
         Runtime.LevelName = index.ToString();
+        Object("Localization", typeof(CustomLocalization));
         if (index == 0) BuildMap(); else BuildGame();
     }
 
@@ -34,6 +35,16 @@ public static class Scenes
     {
         Object("IntegrationService", typeof(IntegrationService));
         Object("AllLevels", typeof(AllLevels));
+        // Under the popups: the map's overlay (play button, options), its counters and the logo.
+        Object("WorldMapOver", typeof(WorldMapOver));
+        foreach (ResourceType type in new[] { ResourceType.Ruby, ResourceType.PremiumAccount, ResourceType.Gift })
+        {
+            GameObject counter = New(type + "Counter", typeof(ResourcesListenerSmall));
+            counter.GetComponent<ResourcesListenerSmall>().ListenerResourceType = type;
+            Fill(counter.GetComponent<ResourcesListenerSmall>(), false);
+            counter.SetActive(true);
+        }
+        UnityEngine.Object.Instantiate(Resources.Load("ui/Logo"));
         Object("GuiBasePrefabs", typeof(GuiBasePrefabs));
         GameObject map = New("WorldMapLogic", typeof(ScreenManager), typeof(WorldMapLogic));
         map.GetComponent<WorldMapLogic>().prefabConfig = Popups();
@@ -52,6 +63,7 @@ public static class Scenes
         Object("GamePrefabs", typeof(GamePrefabs));
         Object("GuiBasePrefabs", typeof(GuiBasePrefabs));
         Object("GameGUI", typeof(ScreenManager), typeof(GameGui));
+        Object("Options", typeof(LanguageSelectorSmall));
         GameObject logic = New("GameLogic", typeof(GameLogic));
         GameLogic gameLogic = logic.GetComponent<GameLogic>();
         gameLogic.prefabConfig = Popups();
@@ -65,6 +77,11 @@ public static class Scenes
         if (popups == null)
         {
             popups = popupTypes.Select(t => new PrefabConfig { Prefab = Prefab(t.Name, typeof(UIPanel), t) }).ToList();
+            // A button that art wires to a popup's method.
+            GameObject quit = popups.First(p => p.Prefab.GetComponent<QuitMissionPopup>() != null).Prefab;
+            ButtonMessage endGame = Child(quit, "EndGameButton", typeof(BoxCollider), typeof(UIButton)).AddComponent<ButtonMessage>();
+            endGame.target = quit;
+            endGame.functionName = "EndGame";
             WorldMap map = popups[0].Prefab.GetComponent<WorldMap>();
             map.Campaign1Map = Map(Campaign.FirstCampaign);
             map.Campaign2Map = Map(Campaign.SecondCampaign);
@@ -156,6 +173,10 @@ public static class Scenes
             {
                 f.SetValue(owner, Make(owner, f.Name, ft, prefab, depth));
             }
+            else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                f.SetValue(owner, Activator.CreateInstance(ft)); // Unity leaves a serialized list empty, not null
+            }
         }
     }
 
@@ -187,6 +208,11 @@ public static class Scenes
         if (t == typeof(Transform)) return go.transform;
         // Things that are dragged or tapped have a collider.
         if (t == typeof(UIDragScrollView) || t == typeof(UIButton) || t == typeof(UIToggle)) go.AddComponent<BoxCollider>();
+        // A button shows a sprite; a countdown shows on a label.
+        if (t == typeof(UIButton)) go.AddComponent<UISprite>();
+        if (t == typeof(CountDown)) go.AddComponent<UILabel>();
+        // The options panel is placed by its anchor (LanguageSelectorSmall.SetPosition).
+        if (t == typeof(LanguageSelectorSmall)) go.AddComponent<UIAnchor>();
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
         return c;
@@ -201,6 +227,18 @@ public static class Scenes
                 if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
             }
         }
+    }
+}
+
+// NGUI's button message: a click sends functionName to the target (art wires popup buttons so).
+public class ButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        target.SendMessage(functionName);
     }
 }
 
@@ -269,6 +307,8 @@ public static class Host
             if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text.Replace("\n", " ") + "\"");
             UISprite sprite = p.Value.GetComponent<UISprite>();
             if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) parts.Add("[" + sprite.spriteName + "]");
+            UITexture texture = p.Value.GetComponent<UITexture>();
+            if (texture != null && texture.mainTexture != null && texture.mainTexture.name != "") parts.Add("<" + texture.mainTexture.name + ">");
             if (p.Value.GetComponent<UIButton>() != null || p.Value.GetComponent<UIEventListener>() != null) parts.Add("(button)");
             if (parts.Count > 0) sb.AppendLine(p.Key + " " + string.Join(" ", parts));
         }

@@ -66,8 +66,9 @@ public class WorldMapOver : MonoBehaviour
 
 	public void ManualStart()
 	{
-		// The current level is chosen here, so the play button always has a target.
-		if (Session.CurrentLevel == null)
+		// The current level is chosen here, so the play button always has a target. On a first launch the
+		// progress is not loaded yet (the integration service loads it later).
+		if (Session.CurrentLevel == null && Session.Progress != null)
 		{
 			Session.CurrentLevel = Session.Progress.DetectNextUnlockedLevel();
 		}
