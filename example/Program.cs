@@ -214,6 +214,7 @@ public static class Scenes
         // The options panel is placed by its anchor (LanguageSelectorSmall.SetPosition).
         if (t == typeof(LanguageSelectorSmall)) go.AddComponent<UIAnchor>();
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
+        if (c is CountDown countDown) countDown.myTimer = 0; // counts only when the code sets its timer
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
         return c;
     }
