@@ -144,9 +144,10 @@ public static class Scenes
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(owner, f.Name + i, ft.GetElementType(), prefab, depth), i);
                 f.SetValue(owner, a);
             }
-            else if (ft == typeof(Color[]))
+            else if (ft == typeof(Color[]) || ft == typeof(List<Color>))
             {
-                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToArray());
+                Color[] white = Enumerable.Repeat(Color.white, 7).ToArray();
+                f.SetValue(owner, ft.IsArray ? white : (object)white.ToList());
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
