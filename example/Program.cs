@@ -21,15 +21,12 @@ public static class Scenes
         typeof(SendGiftPopup), typeof(GiftNotSentTimerPopup), typeof(GiftNotSentInvitePopup),
     };
     static List<PrefabConfig> popups;
-    // Popup buttons that the art wires to a method of the popup (popup type, method).
-    static readonly Dictionary<Type, string> artButtons = new Dictionary<Type, string> {
-        { typeof(BuySpellPopup), "Buy" }, { typeof(SpellPopup), "CastBooster" },
-    };
 
     public static void Load(int index)
     {
         Runtime.Reset();
         Runtime.LevelName = index.ToString();
+        Object("Localization", typeof(CustomLocalization));
         if (index == 0) BuildMap(); else BuildGame();
     }
 
@@ -38,6 +35,16 @@ public static class Scenes
     {
         Object("IntegrationService", typeof(IntegrationService));
         Object("AllLevels", typeof(AllLevels));
+        // Under the popups: the map's overlay (play button, options), its counters and the logo.
+        Object("WorldMapOver", typeof(WorldMapOver));
+        foreach (ResourceType type in new[] { ResourceType.Ruby, ResourceType.PremiumAccount, ResourceType.Gift })
+        {
+            GameObject counter = New(type + "Counter", typeof(ResourcesListenerSmall));
+            counter.GetComponent<ResourcesListenerSmall>().ListenerResourceType = type;
+            Fill(counter.GetComponent<ResourcesListenerSmall>(), false);
+            counter.SetActive(true);
+        }
+        UnityEngine.Object.Instantiate(Resources.Load("ui/Logo"));
         Object("GuiBasePrefabs", typeof(GuiBasePrefabs));
         GameObject map = New("WorldMapLogic", typeof(ScreenManager), typeof(WorldMapLogic));
         map.GetComponent<WorldMapLogic>().prefabConfig = Popups();
@@ -61,6 +68,7 @@ public static class Scenes
         {
             if (kind != SpellKind.None) Child(gui, "Booster" + kind, typeof(BoxCollider), typeof(UIButton), typeof(BoosterButton)).GetComponent<BoosterButton>().spellKind = kind;
         }
+        Object("Options", typeof(LanguageSelectorSmall));
         GameObject logic = New("GameLogic", typeof(GameLogic));
         GameLogic gameLogic = logic.GetComponent<GameLogic>();
         gameLogic.prefabConfig = Popups();
@@ -74,10 +82,14 @@ public static class Scenes
         if (popups == null)
         {
             popups = popupTypes.Select(t => new PrefabConfig { Prefab = Prefab(t.Name, typeof(UIPanel), t) }).ToList();
-            foreach (var b in artButtons)
+            // Buttons that art wires to a popup's method: (popup, button, method).
+            foreach (var b in new[] { (typeof(QuitMissionPopup), "EndGameButton", "EndGame"), (typeof(BuySpellPopup), "BuyButton", "Buy"),
+                (typeof(SpellPopup), "CastButton", "CastBooster") })
             {
-                GameObject prefab = popups.First(p => p.Prefab.GetComponent(b.Key) != null).Prefab;
-                Child(prefab, b.Value + "Button", typeof(BoxCollider), typeof(UIButton), typeof(ArtButton)).GetComponent<ArtButton>().method = b.Value;
+                GameObject popup = popups.First(p => p.Prefab.GetComponent(b.Item1) != null).Prefab;
+                ButtonMessage button = Child(popup, b.Item2, typeof(BoxCollider), typeof(UIButton)).AddComponent<ButtonMessage>();
+                button.target = popup;
+                button.functionName = b.Item3;
             }
             WorldMap map = popups[0].Prefab.GetComponent<WorldMap>();
             map.Campaign1Map = Map(Campaign.FirstCampaign);
@@ -171,6 +183,10 @@ public static class Scenes
             {
                 f.SetValue(owner, Make(owner, f.Name, ft, prefab, depth));
             }
+            else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                f.SetValue(owner, Activator.CreateInstance(ft)); // Unity leaves a serialized list empty, not null
+            }
         }
     }
 
@@ -202,7 +218,13 @@ public static class Scenes
         if (t == typeof(Transform)) return go.transform;
         // Things that are dragged or tapped have a collider.
         if (t == typeof(UIDragScrollView) || t == typeof(UIButton) || t == typeof(UIToggle)) go.AddComponent<BoxCollider>();
+        // A button shows a sprite; a countdown shows on a label.
+        if (t == typeof(UIButton)) go.AddComponent<UISprite>();
+        if (t == typeof(CountDown)) go.AddComponent<UILabel>();
+        // The options panel is placed by its anchor (LanguageSelectorSmall.SetPosition).
+        if (t == typeof(LanguageSelectorSmall)) go.AddComponent<UIAnchor>();
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
+        if (c is CountDown countDown) countDown.myTimer = 0; // counts only when the code sets its timer
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
         return c;
     }
@@ -219,14 +241,15 @@ public static class Scenes
     }
 }
 
-// A button the art wires to a method of its popup: a tap calls it on the popup.
-public class ArtButton : MonoBehaviour
+// NGUI's button message: a click sends functionName to the target (art wires popup buttons so).
+public class ButtonMessage : MonoBehaviour
 {
-    public string method;
+    public GameObject target;
+    public string functionName;
 
     void OnClick()
     {
-        transform.parent.SendMessage(method);
+        target.SendMessage(functionName);
     }
 }
 
@@ -295,6 +318,8 @@ public static class Host
             if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text.Replace("\n", " ") + "\"");
             UISprite sprite = p.Value.GetComponent<UISprite>();
             if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) parts.Add("[" + sprite.spriteName + "]");
+            UITexture texture = p.Value.GetComponent<UITexture>();
+            if (texture != null && texture.mainTexture != null && texture.mainTexture.name != "") parts.Add("<" + texture.mainTexture.name + ">");
             if (p.Value.GetComponent<UIButton>() != null || p.Value.GetComponent<UIEventListener>() != null) parts.Add("(button)");
             if (parts.Count > 0) sb.AppendLine(p.Key + " " + string.Join(" ", parts));
         }

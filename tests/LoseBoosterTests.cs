@@ -56,7 +56,7 @@ public class LoseBoosterTests
         Start(2);
 
         Assert.Contains("BuySpellPopup/spellBuy \"Buy for 8 rubies\"", Run("click BoosterMega"));
-        string screen = Run("click BuyButton", "click CastBoosterButton", "wait 2");
+        string screen = Run("click BuyButton", "click CastButton", "wait 2");
         Assert.Equal(12, The.IntegrationService.Get(WealthType.RUBIES));
         Assert.Contains("BoosterMega/countLabel \"2\"", screen);
         Assert.Contains("   @", Host.Board());
@@ -73,7 +73,7 @@ public class LoseBoosterTests
 
         PlayOutMoves();
         Assert.Contains("uiRoot2D/SpellPopup/spellIcon [BoosterAddMoves]", Game.Screen());
-        Run("click CastBoosterButton");
+        Run("click CastButton");
         Assert.Equal(25, (int)The.gameLogic.MoveLimit);
         Assert.Equal(0, Session.Progress.GetBoosterCount(SpellKind.AddMoves));
 
@@ -125,7 +125,7 @@ public class LoseBoosterTests
     static void Cast(SpellKind kind, string wait = "wait 1")
     {
         Session.Progress.BuyBooster(kind, 1);
-        Run("click Booster" + kind, "click CastBoosterButton", wait);
+        Run("click Booster" + kind, "click CastButton", wait);
         Assert.Equal(0, Progress.LoadProgressRaw(string.Empty).GetBoosterCount(kind));
     }
 }
