@@ -59,7 +59,7 @@ public static class Runtime {
     // children to it before adding their components); Instantiate copies it into the scene.
     public static GameObject NewTemplate(string name) { return new GameObject(name, true); }
 
-    // Destroys every scene object at once (prefab templates stay), drops coroutines and timers.
+    // Destroys every scene object at once (prefab templates stay), drops coroutines and timers, sets Time back to 0.
     public static void Reset() {
         foreach (var g in Roots()) DestroyNow(g);
         all.RemoveAll(g => g.destroyed);
