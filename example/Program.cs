@@ -144,13 +144,13 @@ public static class Scenes
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(owner, f.Name + i, ft.GetElementType(), prefab, depth), i);
                 f.SetValue(owner, a);
             }
-            else if (ft == typeof(Color[]))
+            else if (ft == typeof(List<Color>))
             {
-                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToArray());
+                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToList());
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
-                f.SetValue(owner, new List<AudioClip> { new AudioClip() });
+                f.SetValue(owner, Enumerable.Range(0, 7).Select(i => new AudioClip()).ToList());
             }
             else if (Blank(ft))
             {
@@ -175,8 +175,8 @@ public static class Scenes
             go = Runtime.NewTemplate(name);
             // Bombs carry their component on the prefab (Cell.AddFantikCandy fetches it).
             if (name.StartsWith("fantikPrefabs")) go.AddComponent<FantikCandy>();
-            // Pieces and effects draw through a renderer child.
-            if (owner is GamePrefabs) Child(go, "sprite", typeof(SpriteRenderer));
+            // Pieces and effects draw through a renderer child; effects are timed by their particle system.
+            if (owner is GamePrefabs) { Child(go, "sprite", typeof(SpriteRenderer)); go.AddComponent<ParticleSystem>(); }
         }
         else
         {
@@ -187,8 +187,12 @@ public static class Scenes
         if (t == typeof(Transform)) return go.transform;
         // Things that are dragged or tapped have a collider.
         if (t == typeof(UIDragScrollView) || t == typeof(UIButton) || t == typeof(UIToggle)) go.AddComponent<BoxCollider>();
+        // A time panel shows the time left on a countdown label that no field names.
+        if (t == typeof(TimePanel) || t == typeof(TimeMovesPanel)) Child(go, "timeLeft", typeof(UILabel), typeof(PassedTimeCountDown));
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
+        // GameGui shows only the level's goal and limit panels (SetWinCondition); the others stay hidden.
+        if (owner is GameGui && name.EndsWith("Panel") && !(c is ScorePanel)) go.SetActive(false);
         return c;
     }
 

@@ -116,7 +116,8 @@ public abstract class CandyObject : MonoBehaviour
 		The.gameLogic.OnCreateCandy(GetKind(), GetColor());
 	}
 
-	internal void AnimateIn(float time = 0f)
+	// The hint waits this pause before it pulses; a touch or a move stops it first (StopAnimating).
+	internal void AnimateIn(float time = 5f)
 	{
 		Invoke("Animate", time);
 	}

@@ -142,9 +142,10 @@ public class LineCandy : ColorCandy {
 		}
 
 
-		// Input and this candy stay blocked for the whole combo, both bands included.
-		UnlockThis ();
+		// Input and this candy stay blocked for the whole combo, both bands included. Input is
+		// released first: the last UnlockThis kills this candy, which releases what it still holds.
 		UnblockInput ();
+		UnlockThis ();
 	}
 
 	// Burn all candies on axis of this candy.
