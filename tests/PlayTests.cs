@@ -77,7 +77,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void FiveInALineMakeAColourBombThatClearsTheColourItIsSwappedWith()
+    public void FiveInALineMakesAColourBombThatClearsItsPartnersColour()
     {
         Start("4:O G R R V O G", "5:G R R V R R O");
         Host.Run("swap 3 4 3 5");
