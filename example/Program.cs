@@ -168,7 +168,7 @@ public static class Scenes
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
-                f.SetValue(owner, new List<AudioClip> { new AudioClip() });
+                f.SetValue(owner, Enumerable.Range(0, 7).Select(i => new AudioClip()).ToList());
             }
             else if (Blank(ft))
             {
@@ -197,8 +197,8 @@ public static class Scenes
             go = Runtime.NewTemplate(name);
             // Bombs carry their component on the prefab (Cell.AddFantikCandy fetches it).
             if (name.StartsWith("fantikPrefabs")) go.AddComponent<FantikCandy>();
-            // Pieces and effects draw through a renderer child.
-            if (owner is GamePrefabs) Child(go, "sprite", typeof(SpriteRenderer));
+            // Pieces and effects draw through a renderer child; effects are timed by their particle system.
+            if (owner is GamePrefabs) { Child(go, "sprite", typeof(SpriteRenderer)); go.AddComponent<ParticleSystem>(); }
         }
         else
         {
@@ -214,9 +214,13 @@ public static class Scenes
         if (t == typeof(CountDown)) go.AddComponent<UILabel>();
         // The options panel is placed by its anchor (LanguageSelectorSmall.SetPosition).
         if (t == typeof(LanguageSelectorSmall)) go.AddComponent<UIAnchor>();
+        // A time panel shows the time left on a countdown label that no field names.
+        if (t == typeof(TimePanel) || t == typeof(TimeMovesPanel)) Child(go, "timeLeft", typeof(UILabel), typeof(PassedTimeCountDown));
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
         if (c is CountDown countDown) countDown.myTimer = 0; // counts only when the code sets its timer
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
+        // GameGui shows only the level's goal and limit panels (SetWinCondition); the others stay hidden.
+        if (owner is GameGui && name.EndsWith("Panel") && !(c is ScorePanel)) go.SetActive(false);
         return c;
     }
 
