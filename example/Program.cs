@@ -177,7 +177,7 @@ public static class Scenes
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
-                f.SetValue(owner, new List<AudioClip> { new AudioClip() });
+                f.SetValue(owner, Enumerable.Range(0, 7).Select(i => new AudioClip()).ToList());
             }
             else if (Blank(ft))
             {
@@ -223,9 +223,13 @@ public static class Scenes
         if (t == typeof(CountDown)) go.AddComponent<UILabel>();
         // The options panel is placed by its anchor (LanguageSelectorSmall.SetPosition).
         if (t == typeof(LanguageSelectorSmall)) go.AddComponent<UIAnchor>();
+        // A time panel shows the time left on a countdown label that no field names.
+        if (t == typeof(TimePanel) || t == typeof(TimeMovesPanel)) Child(go, "timeLeft", typeof(UILabel), typeof(PassedTimeCountDown));
         Component c = go.GetComponent(t) ?? go.AddComponent(t);
         if (c is CountDown countDown) countDown.myTimer = 0; // counts only when the code sets its timer
         Fill(c, prefab || !go.activeInHierarchy, depth + 1);
+        // GameGui shows only the level's goal and limit panels (SetWinCondition); the others stay hidden.
+        if (owner is GameGui && name.EndsWith("Panel") && !(c is ScorePanel)) go.SetActive(false);
         return c;
     }
 
