@@ -22,7 +22,7 @@ public static class Game
         StartMap();
         Session.CurrentLevel = CampaignSetup.Campaigns[campaign].GetLevelByIndex(index);
         Session.LoadCurrentGameLevelOrComix();
-        Runtime.RunFor(4f);
+        Runtime.RunFor(5f);
     }
 
     public static string Screen()

@@ -3,12 +3,11 @@ using Xunit;
 
 public class LoseBoosterTests
 {
-    // Opens a first-campaign level with the same board each run and waits until its mission popup has gone.
+    // Opens a first-campaign level with the same board each run.
     static void Start(int index)
     {
         Random.seed = 1;
         Game.StartLevel(Campaign.FirstCampaign, index);
-        Runtime.RunFor(1f);
     }
 
     static string Run(params string[] lines)

@@ -27,7 +27,7 @@ public class MatchTests
         Random.seed = 0;
         Session.CurrentLevel = level;
         Session.LoadCurrentGameLevelOrComix();
-        Runtime.RunFor(4f);
+        Runtime.RunFor(5f);
         return The.gameLogic;
     }
 

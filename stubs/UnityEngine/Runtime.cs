@@ -52,7 +52,11 @@ public static class Runtime {
 
     public static void RunFor(float seconds) {
         var end = Time.time + seconds - FrameTime * 0.001f;
-        while (Time.time < end) Frame();
+        while (Time.time < end) {
+            var before = Time.time;
+            Frame();
+            if (Time.time < before) end -= before + FrameTime;   // a scene load set Time back to 0
+        }
     }
 
     // A GameObject outside the scene, like a loaded prefab: it takes no part in frames and wakes nothing (parent
