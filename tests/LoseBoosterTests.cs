@@ -38,11 +38,15 @@ public class LoseBoosterTests
     }
 
     [Fact]
-    public void OutOfTimeOffersExtraTimeAndRefusingLosesThenReplayPlaysAgain()
+    public void OutOfTimeOffersExtraTimeForRubiesAndRefusingLosesThenReplayPlaysAgain()
     {
         Start(3);
 
         Assert.Contains("BuySpellPopup/spellIcon [BoosterAddTime]", Run("wait 61"));
+        Run("click BuyButton");
+        Assert.Equal(75, (int)The.gameLogic.TimeLimit);
+        Assert.Equal(15, The.IntegrationService.Get(WealthType.RUBIES));
+        Assert.Contains("BuySpellPopup/spellIcon [BoosterAddTime]", Run("wait 15"));
         Assert.Contains("LoseLevelPopup/failedMissionLabel \"Time is up!", Run("click BuySpellPopup/CloseButton"));
         Assert.Contains("DifficultySelector/levelLabel \"Level 3\"", Run("click LoseLevelPopup/PlayButton"));
         Assert.DoesNotContain("Popup", Run("click DifficultySelector/PlayButton", "wait 4"));
