@@ -51,7 +51,11 @@ public static class Scenes
         Object("SoundFxManager", typeof(SoundFxManager));
         Object("GamePrefabs", typeof(GamePrefabs));
         Object("GuiBasePrefabs", typeof(GuiBasePrefabs));
-        Object("GameGUI", typeof(ScreenManager), typeof(GameGui));
+        GameGui gui = Object("GameGUI", typeof(ScreenManager), typeof(GameGui)).GetComponent<GameGui>();
+        // The goal and limit panels start hidden; GameGui.SetWinCondition shows the level's own.
+        foreach (Component p in new Component[] { gui.scoresPanel, gui.destroyTargetItemsPanel, gui.destroyAllJellyPanel,
+            gui.destroyAllChocolatePanel, gui.collectTargetItemsPanel, gui.showTargetItemsPanel, gui.timePanel, gui.movesPanel, gui.timeMovesPanel })
+            p.gameObject.SetActive(false);
         GameObject logic = New("GameLogic", typeof(GameLogic));
         GameLogic gameLogic = logic.GetComponent<GameLogic>();
         gameLogic.prefabConfig = Popups();
@@ -144,9 +148,9 @@ public static class Scenes
                 for (int i = 0; i < a.Length; i++) a.SetValue(Make(owner, f.Name + i, ft.GetElementType(), prefab, depth), i);
                 f.SetValue(owner, a);
             }
-            else if (ft == typeof(Color[]))
+            else if (ft == typeof(List<Color>))
             {
-                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToArray());
+                f.SetValue(owner, Enumerable.Repeat(Color.white, 7).ToList());
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(AudioClip) == ft.GetGenericArguments()[0])
             {
@@ -175,8 +179,8 @@ public static class Scenes
             go = Runtime.NewTemplate(name);
             // Bombs carry their component on the prefab (Cell.AddFantikCandy fetches it).
             if (name.StartsWith("fantikPrefabs")) go.AddComponent<FantikCandy>();
-            // Pieces and effects draw through a renderer child.
-            if (owner is GamePrefabs) Child(go, "sprite", typeof(SpriteRenderer));
+            // Pieces and effects draw through a renderer child; effects are timed by their particle system.
+            if (owner is GamePrefabs) { Child(go, "sprite", typeof(SpriteRenderer)); go.AddComponent<ParticleSystem>(); }
         }
         else
         {
