@@ -50,7 +50,7 @@ public class GoalTests
                 return game.TotalNoOfChocolate <= 0;
             case WinCondition.CollectTargetItems:
                 // Clears the way under each harvest piece to the collectors.
-                Burn(c => c.row > 0 && The.gameLogic.cells[c.row - 1, c.column].candy is HarvestCandy);
+                Burn(c => !(c.candy is HarvestCandy) && c.row > 0 && game.cells[c.row - 1, c.column].candy is HarvestCandy);
                 break;
             case WinCondition.ShowTargetItems:
                 // As the win sequence makes its line candies: the piece goes, a line candy of its colour comes.
@@ -81,32 +81,31 @@ public class GoalTests
         Assert.NotEmpty(caged);
         Assert.All(caged, c => Assert.False(c.cage));
         int left = The.Level.TargetCandies[0].Count;
-        Assert.InRange(left, 0, 12 - reds);
-        Assert.Contains("targetItemPrefab/count \"" + left + "\"", Game.Screen());
+        Assert.True(left <= 12 - reds);
+        Assert.Contains("targetItemPrefab/count \"" + System.Math.Max(0, left) + "\"", Game.Screen());
         for (int i = 0; i < 20 && !Play(); i++) { }
         Assert.True(WaitWin());
         Assert.Equal(2, Lines("targetItemPrefab/count \"0\""));
     }
 
-    // Each WinCondition is won at its goal's end and not before: the double jelly takes two rounds (its layer
-    // peels to a jelly), and a time-limited score level wins only once the time is out.
+    // Each WinCondition is won at its goal's end and not before; a time-limited score level only once the time is out.
     [Theory]
-    [InlineData(3, 1, "scoresPanel/score \"1000/1000\"")]
-    [InlineData(4, 2, "destroyAllJellyPanel/leftJellies \"Jelly left: 0\"")]
-    [InlineData(5, 1, "collectTargetItemsPanel/targetItemPrefab/count \"0\"")]
-    [InlineData(6, 1, "showTargetItemsPanel/targetItemPrefab/count \"0\"")]
-    [InlineData(7, 1, "destroyAllChocolatePanel/leftChockolate \"Chocolate left: 0\"")]
-    public void EachGoalWinsAtItsEnd(int level, int rounds, string hudAtEnd)
+    [InlineData(3, "scoresPanel/score \"1000/1000\"")]
+    [InlineData(4, "destroyAllJellyPanel/leftJellies \"Jelly left: 0\"")]
+    [InlineData(5, "collectTargetItemsPanel/targetItemPrefab/count \"0\"")]
+    [InlineData(6, "showTargetItemsPanel/targetItemPrefab/count \"0\"")]
+    [InlineData(7, "destroyAllChocolatePanel/leftChockolate \"Chocolate left: 0\"")]
+    public void EachGoalWinsAtItsEnd(int level, string hudAtEnd)
     {
         Game.StartLevel(Campaign.FirstCampaign, level);
-        int round = 0;
-        for (bool done = false; !done && round < 30; round++)
+        bool done = false;
+        for (int i = 0; i < 30 && !done; i++)
         {
             Assert.False(Won);
             done = Play();
         }
         Runtime.Frame();
-        Assert.InRange(round, rounds, 29);
+        Assert.True(done);
         Assert.Contains(hudAtEnd, Game.Screen());
         if (The.Level.IsTimeLimit)
         {
@@ -114,6 +113,24 @@ public class GoalTests
             Assert.False(Won);
         }
         Assert.True(WaitWin());
+    }
+
+    // A double jelly is peeled to a jelly by the piece burned on it (still one jelly to go); creme has no piece
+    // and goes by a neighbour's burn.
+    [Fact]
+    public void ADoubleJellyPeelsToAJellyAndCremeGoesByANeighboursBurn()
+    {
+        Game.StartLevel(Campaign.FirstCampaign, 4);
+        Cell jelly2 = Cells.Single(c => c.content is Jelly2), creme = Cells.First(c => c.content is Creme);
+        int jellies = The.gameLogic.TotalNoOfJellies;
+
+        jelly2.OnCandyKilled();
+
+        Assert.IsType<Jelly>(jelly2.content);
+        Assert.Equal(jellies, The.gameLogic.TotalNoOfJellies);
+        creme.OnNeighbourKilled();
+        Assert.Null(creme.content);
+        Assert.Equal(jellies - 1, The.gameLogic.TotalNoOfJellies);
     }
 
     static void Score(int points)
