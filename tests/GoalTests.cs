@@ -39,7 +39,7 @@ public class GoalTests
         switch (The.Level.WinCondition)
         {
             case WinCondition.Scores:
-                game.AddScoreNoMult(The.Level.TargetScore, game.gameObject, ColorKind.Random);
+                Score(The.Level.TargetScore);
                 return true;
             case WinCondition.DestroyAllJelly:
                 foreach (Cell c in Cells.Where(c => c.content != null)) if (c.candy != null) c.candy.Kill(); else c.OnNeighbourKilled();
