@@ -133,6 +133,22 @@ public class GoalTests
         Assert.Equal(jellies - 1, The.gameLogic.TotalNoOfJellies);
     }
 
+    // Chocolate eats a neighbouring piece after a move that burned none of it, and not after one that did.
+    [Fact]
+    public void ChocolateSpreadsOnlyAfterAMoveThatBurnedNoneOfIt()
+    {
+        Game.StartLevel(Campaign.FirstCampaign, 7);
+        Chocolate.CheckChocolate();
+        int chocolate = The.gameLogic.TotalNoOfChocolate;
+
+        Chocolate.CheckChocolate();
+        Assert.Equal(chocolate + 1, The.gameLogic.TotalNoOfChocolate);
+        Cells.First(c => c.chocolate != null).OnNeighbourKilled();
+        Chocolate.CheckChocolate();
+
+        Assert.Equal(chocolate, The.gameLogic.TotalNoOfChocolate);
+    }
+
     static void Score(int points)
     {
         The.gameLogic.AddScoreNoMult(points, The.gameLogic.gameObject, ColorKind.Random);
