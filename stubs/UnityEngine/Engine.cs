@@ -18,7 +18,7 @@ public static class Time {
         time_ += (double)frameTime * timeScale;
         realtime += frameTime;
     }
-    internal static void Reset() { time_ = 0; deltaTime = 0; timeScale = 1f; }
+    internal static void Reset() { deltaTime = 0; timeScale = 1f; }   // as in Unity, game time goes on across scene loads
 }
 
 public static class Debug {

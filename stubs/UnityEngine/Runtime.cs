@@ -52,18 +52,14 @@ public static class Runtime {
 
     public static void RunFor(float seconds) {
         var end = Time.time + seconds - FrameTime * 0.001f;
-        while (Time.time < end) {
-            var before = Time.time;
-            Frame();
-            if (Time.time < before) end -= before + FrameTime;   // a scene load set Time back to 0
-        }
+        while (Time.time < end) Frame();
     }
 
     // A GameObject outside the scene, like a loaded prefab: it takes no part in frames and wakes nothing (parent
     // children to it before adding their components); Instantiate copies it into the scene.
     public static GameObject NewTemplate(string name) { return new GameObject(name, true); }
 
-    // Destroys every scene object at once (prefab templates stay), drops coroutines and timers, sets Time back to 0.
+    // Destroys every scene object at once (prefab templates stay), drops coroutines and timers; game time goes on.
     public static void Reset() {
         foreach (var g in Roots()) DestroyNow(g);
         all.RemoveAll(g => g.destroyed);
