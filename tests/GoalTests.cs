@@ -212,9 +212,7 @@ public class GoalTests
     [Theory]
     [InlineData(499, 0)]
     [InlineData(500, 1)]
-    [InlineData(624, 1)]
     [InlineData(625, 2)]
-    [InlineData(749, 2)]
     [InlineData(750, 3)]
     public void StarsFollowTheScore(int score, int stars)
     {

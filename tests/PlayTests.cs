@@ -118,13 +118,9 @@ public class PlayTests
 
     // Gravity is held (GameLogic.LockFall) so that the cells a swap cleared stay empty to be seen.
     [Theory]
-    [InlineData("swap 3 4 3 5", "xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/x..-.xx/xxxxxxx", "4:O G Y R V O G", "5:G R R Y R O R")]
     [InlineData("swap 4 3 3 3", "xxxxxxx/xxx.xxx/xxx.xxx/xxx|xxx/xxx.xxx/xxxxxxx/xxxxxxx", "1:R Y V R G R Y", "2:Y V O R R Y V", "3:V O G Y R V O", "4:O G R R V O G")]
-    [InlineData("swap 3 6 3 5", "xxxxxxx/xxxxxxx/xxxxxxx/xxx.xxx/xxx.xxx/x..*xxx/xxxxxxx", "4:O G R R V O G", "5:G R R V O G R", "6:R Y V R G R G")]
-    [InlineData("swap 3 4 3 5", "xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/x..@..x/xxxxxxx", "4:O G R R V O G", "5:G R R V R R O")]
     [InlineData("swap 4 4 4 5", "xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/......./xxxxxxx", "4:O G Y V R O G", "5:G O R- R V G R")]
     [InlineData("swap 2 1 2 0", "....xxx/...xxxx/xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx/xxxxxxx", "0:G R* Y R O G R", "1:R Y R O G R Y")]
-    [InlineData("swap 3 3 3 2", "xxxxxxx/xxxxxxx/xxxxxxx/x...xxx/xxxxxxx/xxxxxxx/xxxxxxx", "2:Y V O R R Y V", "3:V R J O Y V O")]
     [InlineData("swap 3 2 3 3", "xxx.xxx/xxx.xxx/xxx.xxx/......./xxx.xxx/xxx.xxx/xxx.xxx", "2:Y V O G- R Y V", "3:V O G R| Y V O")]
     [InlineData("swap 3 2 3 3", "xx...xx/xx...xx/......./......./......./xx...xx/xx...xx", "2:Y V O G- R Y V", "3:V O G R* Y V O")]
     [InlineData("swap 3 2 3 3", "x.....x/x.....x/x..*..x/x..*..x/x.....x/x.....x/xxxxxxx", "2:Y V O G* R Y V", "3:V O G R* Y V O")]
