@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
+// After the pieces, so that AfterMove sees the checks they deferred to their Update in the same frame.
+[DefaultExecutionOrder(100)]
 public class GameLogic : MonoBehaviour
 {
     static ProjectConfig config;
@@ -1452,6 +1454,10 @@ public class GameLogic : MonoBehaviour
         }
         else
         {
+            if (ScoreMult > 7)
+            {
+                ScoreMult = 7;
+            }
             // The burn sound plays only for the first score of a frame, pitched by the multiplier
             // step (0 for the first step).
             SoundFxManager.instance.PlayLineBurn(ScoreMult - 1);
@@ -1460,10 +1466,6 @@ public class GameLogic : MonoBehaviour
         lastScoreMultIncreaseFrame = Time.frameCount;
 
         ScoreMult++;
-        if (ScoreMult > 7)
-        {
-            ScoreMult = 7;
-        }
     }
 
     public void OnDestroyCandy(CandyObject candy)

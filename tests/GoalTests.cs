@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -147,6 +148,22 @@ public class GoalTests
         Chocolate.CheckChocolate();
 
         Assert.Equal(chocolate, The.gameLogic.TotalNoOfChocolate);
+    }
+
+    // The rule judges a move once its cascade has settled: these two moves burn no chocolate, so it spreads twice.
+    [Fact]
+    public void ChocolateIsJudgedAfterTheWholeCascade()
+    {
+        // A burn left on record by an earlier test's level (the record is static) would hold back the first spread.
+        typeof(Chocolate).GetField("anyChocolateKilled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Random.seed = 0; // the board and refills the start gives level 7
+        Game.StartLevel(Campaign.FirstCampaign, 7);
+        Host.Run("swap 5 5 6 5");
+        Host.Run("wait 5");
+        Assert.Equal(5, The.gameLogic.TotalNoOfChocolate);
+        Host.Run("swap 1 0 1 1");
+        Host.Run("wait 5");
+        Assert.Equal(6, The.gameLogic.TotalNoOfChocolate);
     }
 
     static void Score(int points)

@@ -29,7 +29,7 @@ public class LoseBoosterTests
                     {
                         Cell n = The.gameLogic.GetCell(c + d.Item1, r + d.Item2);
                         CandyObject a = cells[r, c].candy, b = n == null ? null : n.candy;
-                        if (swap == null && b != null && a.CanMove() && b.CanMove() && (a.CanSwap(b) || b.CanSwap(a)))
+                        if (swap == null && a != null && b != null && a.CanMove() && b.CanMove() && (a.CanSwap(b) || b.CanSwap(a)))
                             swap = "swap " + c + " " + r + " " + (c + d.Item1) + " " + (r + d.Item2);
                     }
             Host.Run(swap);

@@ -116,6 +116,17 @@ public class PlayTests
         Assert.Equal(540, (int)The.gameLogic.score);
     }
 
+    [Fact]
+    public void ALongCascadeKeepsItsMultiplierToItsEndAndEveryScoreOfAFrameAtTheCapGetsSeven()
+    {
+        UnityEngine.Random.seed = 0; // the board and refills the start gives level 3
+        Game.StartLevel(Campaign.FirstCampaign, 3);
+        Host.Run("swap 4 6 5 6");
+        Runtime.RunFor(3f);
+        // Seven steps burn 3, 5, 3, 4, 3, 3 and 3 pieces of 60 at x1 .. x7.
+        Assert.Equal(60 * (3 * 1 + 5 * 2 + 3 * 3 + 4 * 4 + 3 * 5 + 3 * 6 + 3 * 7), (int)The.gameLogic.score);
+    }
+
     // Gravity is held (GameLogic.LockFall) so that the cells a swap cleared stay empty to be seen.
     [Theory]
     [InlineData("swap 4 3 3 3", "xxxxxxx/xxx.xxx/xxx.xxx/xxx|xxx/xxx.xxx/xxxxxxx/xxxxxxx", "1:R Y V R G R Y", "2:Y V O R R Y V", "3:V O G Y R V O", "4:O G R R V O G")]

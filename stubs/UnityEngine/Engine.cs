@@ -98,5 +98,11 @@ public sealed class RequireComponent : Attribute {
     internal readonly Type type;
     public RequireComponent(Type t) { type = t; }
 }
+// A script's place in the frame (Script Execution Order): lower runs first, 0 by default.
+[AttributeUsage(AttributeTargets.Class)]
+public sealed class DefaultExecutionOrder : Attribute {
+    public readonly int order;
+    public DefaultExecutionOrder(int order) { this.order = order; }
+}
 
 }

@@ -28,7 +28,7 @@ public static class Runtime {
     public static void Frame() {
         Input.NextFrame();
         Time.Advance(FrameTime);
-        var list = behaviours.ToArray();
+        var list = behaviours.OrderBy(ExecutionOrder).ToArray();
         foreach (var b in list) Start(b);
         foreach (var b in list) {
             Start(b);
@@ -43,6 +43,10 @@ public static class Runtime {
         coroutines.RemoveAll(c => c.done);
         foreach (var b in list) if (b.live && b.started) b.Message("LateUpdate");
         EndOfFrame();
+    }
+    static int ExecutionOrder(MonoBehaviour b) {
+        var a = (DefaultExecutionOrder)Attribute.GetCustomAttribute(b.GetType(), typeof(DefaultExecutionOrder));
+        return a == null ? 0 : a.order;
     }
     static void Start(MonoBehaviour b) {
         if (!b.live || b.started) return;
