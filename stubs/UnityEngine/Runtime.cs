@@ -44,9 +44,12 @@ public static class Runtime {
         foreach (var b in list) if (b.live && b.started) b.Message("LateUpdate");
         EndOfFrame();
     }
+    static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
     static int ExecutionOrder(MonoBehaviour b) {
-        var a = (DefaultExecutionOrder)Attribute.GetCustomAttribute(b.GetType(), typeof(DefaultExecutionOrder));
-        return a == null ? 0 : a.order;
+        var type = b.GetType();
+        if (orders.TryGetValue(type, out var order)) return order;
+        var a = (DefaultExecutionOrder)Attribute.GetCustomAttribute(type, typeof(DefaultExecutionOrder));
+        return orders[type] = a == null ? 0 : a.order;
     }
     static void Start(MonoBehaviour b) {
         if (!b.live || b.started) return;
