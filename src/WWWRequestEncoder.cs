@@ -117,6 +117,10 @@ class WWWRequestEncoder
         var sigOriginal = new System.Text.StringBuilder(64);
         foreach (KeyValuePair<string, string> pair in request.additionalHeaders)
         {
+            if (sigOriginal.Length != 0)
+            {
+                str.Append('&');
+            }
             str.Append(pair.Key).Append('=').Append(pair.Value);
             sigOriginal.Append(pair.Key).Append('=').Append(pair.Value);
         }

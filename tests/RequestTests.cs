@@ -15,4 +15,16 @@ public class RequestTests
         Assert.Equal(1, back.format);
         Assert.Null(SaveLogInfo.Deserialize("{broken"));
     }
+
+    [Fact]
+    public void GetRequestKeepsEachHeaderPairAsItsOwnQueryParameter()
+    {
+        var request = new GetWealthRequest();
+        request.AddHeader("uid", "7");
+        request.AddHeader("lang", "en");
+
+        WWWRequest get = WWWRequestEncoder.EncodeRequestWWWGet(request, "http://localhost/");
+
+        Assert.StartsWith("?uid=7&lang=en&r=", get.www.uri.Query);
+    }
 }
