@@ -62,6 +62,7 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
     public IEnumerator RequestAuthCoroutine(AuthRequest request)
     {
         Debug.Log("RequestAuthCoroutine");
+        loginCredintialsWrong = false;
         yield return new WaitForSeconds(0.1f);
 
         Debug.LogWarning(Time.time + ": WWWRequestEncoder.EncodeRequestWWWPost(request) : " + request);
@@ -147,10 +148,19 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
                 }
                 else
                 {
-                    loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth, LoginToken.Deserialize);
+                    try
+                    {
+                        loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth, LoginToken.Deserialize);
+                    }
+                    catch (ErrorException vkException)
+                    {
+                        Debug.LogWarning(Time.time + ": Error" + vkException);
+                    }
                     if (loginToken != null)
                     {
                         The.IntegrationService.CurrentAuth = new AuthData(loginToken.loginToken);
+                        The.IntegrationService.LoginData = new LoginData(loginToken);
+                        integrationCallback.OnAuthorizationSuccessSaveReady();
                         OnAuthorized();
                         yield break;
                     }
