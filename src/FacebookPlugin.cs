@@ -277,10 +277,10 @@ internal class FacebookPlugin : ProxyPaymentService
 	{
 		FB.API("/" + FB.AppId + "/scores", Facebook.HttpMethod.GET, result =>
 		{
-			var responseObject = (ArrayList)JSON.JsonDecode(result.Text);
-			foreach (JSONObject item in responseObject)
-				if (item.GetField("user").GetField("id").str == friendId)
-					scoreCallback(new FriendScores(friendId, (long)item.GetField("score").n));
+			var responseObject = (Hashtable)JSON.JsonDecode(result.Text);
+			foreach (Hashtable item in (ArrayList)responseObject["data"])
+				if ((String)((Hashtable)item["user"])["id"] == friendId)
+					scoreCallback(new FriendScores(friendId, (long)(double)item["score"]));
 		}, new Dictionary<string, string>()
 		{
 			{"access_token", FB.AccessToken}
