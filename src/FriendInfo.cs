@@ -160,6 +160,7 @@ public class FriendInfo : RequestDecoder<FriendInfo>
         {
             Debug.Log(www.error);
             SetFallBackTexture(loading, photoTexture, photoW, photoH, fallBackFace);
+            www.Dispose();
         }
         else
         {

@@ -30,6 +30,10 @@ internal class NopayPaymentService : StandalonePaymentService
 			{
 				pathAbout += "/../"; 
 			}
+			else
+			{
+				pathAbout += "/";
+			}
 			
 			// Throws when the file is missing; nothing here catches it.
 			var gameUrl = File.ReadAllText(pathAbout + "play.url");
