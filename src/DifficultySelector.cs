@@ -60,7 +60,7 @@ public class DifficultySelector : IngamePopup {
 	void SyncLoginPanel () {
 		if (The.IntegrationService.CanLogin ()) {
 			if (loginButton != null) {
-				NGUITools.SetActive (friendScores.gameObject, false);
+				if (friendScores != null) NGUITools.SetActive (friendScores.gameObject, false);
 				NGUITools.SetActive (loginButton.gameObject, true);
 				NGUITools.SetActive (minimap.gameObject, false);
 			} else if (minimap != null) {
@@ -68,9 +68,9 @@ public class DifficultySelector : IngamePopup {
 			}
 		} else {
 			if (The.IntegrationService.IsFriendsSupported ()) {
-				NGUITools.SetActive (friendScores.gameObject, true);
-				NGUITools.SetActive (loginButton.gameObject, false);
-				NGUITools.SetActive (minimap.gameObject, false);
+				if (friendScores != null) NGUITools.SetActive (friendScores.gameObject, true);
+				if (loginButton != null) NGUITools.SetActive (loginButton.gameObject, false);
+				NGUITools.SetActive (minimap.gameObject, friendScores == null);
 
 				if (friendScores != null) {
 					friendScores.SetLevelConfig (currentLevel);
@@ -79,8 +79,8 @@ public class DifficultySelector : IngamePopup {
 				}
 			} else {
 				
-				NGUITools.SetActive (friendScores.gameObject, false);
-				NGUITools.SetActive (loginButton.gameObject, false);
+				if (friendScores != null) NGUITools.SetActive (friendScores.gameObject, false);
+				if (loginButton != null) NGUITools.SetActive (loginButton.gameObject, false);
 				NGUITools.SetActive (minimap.gameObject, true);
 				if (minimap != null) {
 					minimap.SetLevelConfig (currentLevel);

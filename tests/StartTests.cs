@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -21,5 +22,17 @@ public class StartTests
         Assert.Equal(6, The.gameLogic.cells.GetLength(1));
         foreach (Cell cell in The.gameLogic.cells) Assert.NotNull(cell.candy);
         Assert.Contains("movesPanel/leftMoves \"25\"", Game.Screen());
+    }
+
+    [Fact]
+    public void LevelSelectorWithoutALoginButtonStillShowsTheLevel()
+    {
+        Game.StartMap();
+        Host.Run("click Level1");
+        DifficultySelector selector = Object.FindObjectOfType<DifficultySelector>();
+        selector.loginButton = null;
+
+        selector.SetLevel(CampaignSetup.Campaigns[Campaign.FirstCampaign].GetLevelByIndex(2));
+        Assert.Contains("DifficultySelector/levelLabel \"Level 2\"", Game.Screen());
     }
 }
