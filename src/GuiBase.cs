@@ -200,21 +200,21 @@ public class GuiBase
             // A null action is not added, but if the queue already holds one item it is run again.
             if (PopupQueue != null && PopupQueue.Count == 1)
             {
-                RunPopupQueue();                
+                PopupQueue[0]();
             }
 
         }
 
         /// <summary>
-        /// The action is invoked before removal, so if it queues another popup the count is still
-        /// above one and that popup is not started at once.
+        /// Removes the closed first entry, then runs the next one, which stays first while it shows,
+        /// so a popup it queues is not started at once.
         /// </summary>
         public static void RunPopupQueue()
         {
             if (PopupQueue != null && PopupQueue.Count > 0)
             {
-                PopupQueue[0]();
                 PopupQueue.RemoveAt(0);
+                if (PopupQueue.Count > 0) PopupQueue[0]();
             }
         }
 

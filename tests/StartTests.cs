@@ -35,4 +35,20 @@ public class StartTests
         selector.SetLevel(CampaignSetup.Campaigns[Campaign.FirstCampaign].GetLevelByIndex(2));
         Assert.Contains("DifficultySelector/levelLabel \"Level 2\"", Game.Screen());
     }
+
+    [Fact]
+    public void AQueuedPopupWaitsUntilTheShownOneCloses()
+    {
+        Game.StartMap();
+        GuiBase.AddPopupQueue(() => GuiBase.ConfirmPopup("First"));
+        GuiBase.AddPopupQueue(() => GuiBase.ConfirmPopup("Second"));
+        Runtime.RunFor(1f);
+        Assert.Contains("ConfirmPopup/Header \"First\"", Game.Screen());
+        Assert.DoesNotContain("\"Second\"", Game.Screen());
+
+        Host.Run("click ConfirmPopup/CloseButton");
+        Runtime.RunFor(1f);
+        Assert.Contains("ConfirmPopup/Header \"Second\"", Game.Screen());
+        Host.Run("click ConfirmPopup/CloseButton");
+    }
 }
