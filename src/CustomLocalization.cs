@@ -52,9 +52,9 @@ public class CustomLocalization : Localization
     if (totalAllowedLanugagesFromCSV > 0)
     {
       Debug.Log("Total allowed languages from CSV: " + totalAllowedLanugagesFromCSV);
-      // The value here must spell a Language member exactly, or Enum.Parse throws. It is empty on a
-      // first run whose system language has no Language member; the first allowed one is taken then.
-      if (string.IsNullOrEmpty(currentDefaultLanguage) || !LanguageConfig.IsLanguageAllowed((Language) Enum.Parse(typeof (Language), currentDefaultLanguage)))
+      // The first allowed language is taken when the value spells no Language member exactly, as when it
+      // is empty on a first run whose system language has no Language member.
+      if (string.IsNullOrEmpty(currentDefaultLanguage) || !Enum.IsDefined(typeof (Language), currentDefaultLanguage) || !LanguageConfig.IsLanguageAllowed((Language) Enum.Parse(typeof (Language), currentDefaultLanguage)))
       {
         currentDefaultLanguage = LanguageUtils.GetFirstAllowedLanguage();
         Debug.Log("Changed to existing in CSV language::" + currentDefaultLanguage);

@@ -51,6 +51,11 @@ public class OptionsTests
         Assert.Contains("levelLabel \"Уровень 1\"", screen);
         Restart();
         Assert.Contains("Logo <LogoRussian>", Game.Screen());
+
+        // A saved language that names no language of the game falls back to the first allowed one.
+        PlayerPrefs.SetString("Language", "German");
+        Restart();
+        Assert.Contains("Logo <LogoEnglish>", Game.Screen());
     }
 
     [Fact]
