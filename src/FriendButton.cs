@@ -96,9 +96,11 @@ public class FriendButton : MonoBehaviour
 			EventDelegate.Set(gameObject.GetComponent<UIToggle>().onChange, OnCheck, true);
 		}
 
-		// Start always rebinds the avatar to the player's own info, overriding any friend set
-		// before Start ran.
-		SetFriendInfo(The.IntegrationService.GetMyInfo());
+		// Without a friend set before Start ran, the avatar shows the player's own info.
+		if (friendInfo == null)
+		{
+			SetFriendInfo(The.IntegrationService.GetMyInfo());
+		}
 	}
 	
 	// Pass checkbox state to the checkbox callback
