@@ -27,8 +27,9 @@ public class FriendsScores : MonoBehaviour {
 	void AddPlayers()
 	{
 		// Each call starts a fresh ordering and shows "no friends" until the first row is added.
-		// Rows already created in friendsAddedOnPanel are kept and reused by uid.
+		// Rows already created in friendsAddedOnPanel are hidden, and shown again when reused by uid.
 		friendsOnPanel = new List<FriendInfo>();
+		foreach (FriendScore row in friendsAddedOnPanel.Values) NGUITools.SetActive(row.gameObject, false);
 		friendScoresButtonCount = 0;
 		NGUITools.SetActive(noFriendsLabel.gameObject, true);
 		
@@ -78,6 +79,7 @@ public class FriendsScores : MonoBehaviour {
 		}else{
 			Debug.LogWarning("Friend list on panel already contains value"+thisFriendInfo.GetFullName());
 			score = friendsAddedOnPanel[thisFriendInfo.uid];
+			NGUITools.SetActive(score.gameObject, true);
 		}
 		
 		score.SetFriendInfo(thisFriendInfo);
