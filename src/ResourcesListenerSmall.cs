@@ -211,6 +211,7 @@ public class ResourcesListenerSmall : IResourcesListener
 
                         if (labelTimer != null)
                         {
+                            NGUITools.SetActive(labelTimer.gameObject, true);
 
                             if (labelCountdown != null)
                             {
