@@ -370,7 +370,7 @@ public class WorldMap : IngamePopup
         Debug.Log("AddFriendsToMap");
         Debug.Log("Session.GetPlayer() != null : " + (Session.GetPlayer() != null));
         Debug.Log("IntegrationService.IntegrationServiceExists() : " + IntegrationService.IntegrationServiceExists());
-        Debug.Log("The.IntegrationService.IsFriendsSupported() : " + The.IntegrationService.IsFriendsSupported());
+        Debug.Log("The.IntegrationService.IsFriendsSupported() : " + (IntegrationService.IntegrationServiceExists() && The.IntegrationService.IsFriendsSupported()));
 		if (Session.GetPlayer() == null || ! IntegrationService.IntegrationServiceExists() ||
 		   The.IntegrationService.IsFriendsSupported() == false)
 		{
