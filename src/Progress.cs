@@ -481,7 +481,10 @@ public class Progress
 
     public static Progress LoadProgressFromBytes(string saveHash, byte[] responseBytes)
     {
-        return Deserialize(Utils.GetString(responseBytes));
+        string plainSaveData = Utils.GetString(responseBytes);
+        // A save the server forces with the hash "overwrite" names no hash of its text, so only
+        // that one is taken as it comes.
+        return LoadProgressFromPlainData(saveHash == "overwrite" ? Encryption.HashString(plainSaveData) : saveHash, plainSaveData);
     }
 
     public string GetPlainSaveText()

@@ -26,7 +26,11 @@ public class SaveTests
             Assert.Equal(3, back.GetBoosterCount(SpellKind.Joker));
             Assert.False(PintHelper.WasHacked);
         }
-        string text = PlayerPrefs.GetString(dataKey);
+        string text = PlayerPrefs.GetString(dataKey), hash = PlayerPrefs.GetString(hashKey);
+
+        // A save from the server is checked against the hash it comes with, as a local one is.
+        Assert.Equal(1234, Progress.LoadProgressFromBytes(hash, Utils.UTF8GetBytes(text)).GetLevelScores(Campaign.FirstCampaign, 1));
+        Assert.Throws<InvalidSaveException>(() => Progress.LoadProgressFromBytes(hash, Utils.UTF8GetBytes(text.Replace("1234", "9999"))));
 
         // A changed score no longer matches the stored hash.
         PlayerPrefs.SetString(dataKey, text.Replace("1234", "9999"));
