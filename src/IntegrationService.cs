@@ -1375,7 +1375,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         catch (Exception e)
         {
             Debug.LogWarning(e);
-            return decoder(decryptedData);
+            return decoder("");
         }
     }
 

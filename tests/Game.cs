@@ -4,11 +4,12 @@ using UnityEngine;
 // Starts the game as the example does: a fresh memory-only save, scene 0, or a level of scene 1.
 public static class Game
 {
-    public static void StartMap()
+    public static void StartMap(string storedWealth = null)
     {
         Debug.Quiet = true;
         PlayerPrefs.FilePath = null;
         PlayerPrefs.DeleteAll();
+        if (storedWealth != null) PlayerPrefs.SetString("wealth", storedWealth);
         Session.Progress = null;
         Session.CurrentLevel = null;
         Runtime.LevelLoader = Scenes.Load;

@@ -13,6 +13,14 @@ public class StartTests
     }
 
     [Fact]
+    public void MapOpensWhenTheStoredWealthDoesNotDecode()
+    {
+        Game.StartMap("{\"Resources\":{\"GOLD\":\"1.0.0\"}}");
+
+        Assert.Contains("LevelButtonLoader1-1/Level1/icon [level-map-current]", Game.Screen());
+    }
+
+    [Fact]
     public void LevelFromTheDataStartsWithAFullBoardAndItsMoves()
     {
         Game.StartLevel(Campaign.FirstCampaign, 1);
