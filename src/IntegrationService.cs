@@ -438,7 +438,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 	}
 
     /// <summary>
-    /// No retry here. callback runs only on success, and a failure only writes a log line.
+    /// No retry here. callback runs on success and, after a log line, on failure too, when the
+    /// request holds no response.
     /// </summary>
     protected IEnumerator SendPostRequestBytes(AbstractRequest request, ResponseCallback callback)
     {
@@ -447,7 +448,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             if (request1.exception != null)
             {
                 Debug.Log("Failed to process request to " + request.url + " error:" + request1.exception);
-                
+                callback(www);
             }
             else
             {
@@ -623,7 +624,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             {
                 SaveLogInfo remoteSaveInfo = WWWRequestEncoder.DecodeResponse(request, SaveLogInfo.Deserialize);
 
-                string remoteSaveHash = remoteSaveInfo.saveHash;
+                string remoteSaveHash = remoteSaveInfo != null ? remoteSaveInfo.saveHash : null;
                 
                 Debug.LogWarning("SAVE: remoteSaveInfo (hash): " + remoteSaveInfo);
                 Debug.LogWarning("SAVE: localSaveHash:" + saveState.localSaveHash);
@@ -1190,9 +1191,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 
     internal void ResolveMergeDialogAsServer(SaveLogInfo remoteSaveInfo, Transform popup)
     {
+        // LoadServerSave sets Ready and signals the callback once the server save has loaded.
         LoadServerSave(remoteSaveInfo);
-        Ready = true;
-        callback.OnAuthorizationSuccessSaveReady();
 
         if (popup != null)
             NGUITools.DestroyImmediate(popup.gameObject);
@@ -1272,6 +1272,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             }
             catch (Exception e)
             {
+                Ready = true;
                 //если сейв битый - загружаем локальный даже с пустым хэшем!
                 if (localSaveBroken)
                 {
