@@ -3135,12 +3135,12 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
                     if (serverProgress.GetTotalCompletedLevelsCount() > localProgress.GetTotalCompletedLevelsCount())
                     {
                         Debug.Log("Take server save");
-                        ResolveMergeDialogAsServer(remoteSaveInfo, null);
+                        ResolveMergeDialogAsServer(remoteSaveInfo, popup);
                     }
                     else
                     {
                         Debug.Log("Take local save");
-                        ResolveMergeDialogAsLocal(remoteSaveInfo, null);
+                        ResolveMergeDialogAsLocal(remoteSaveInfo, popup);
                     }
                 }
             }
