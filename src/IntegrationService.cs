@@ -1439,7 +1439,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 	        },
 			(wwwRequest) =>
 			{
-				Debug.LogError("Request:" + wwwRequest + " error: [" + wwwRequest.www.exception + "]");
+				Debug.LogError("Request:" + wwwRequest + " error: [" + (wwwRequest != null ? wwwRequest.www.exception : null) + "]");
 			}));
         }
     }
@@ -1833,6 +1833,10 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
                                                                                   Debug.Log("SAVE: nothing we can do.");
                                                                               }
                                                                           }));
+                    }
+                    else
+                    {
+                        saveTimer = null;
                     }
                 }
                 else
@@ -2695,20 +2699,24 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 
         List<FriendInfo> shouldBeRemoved = new List<FriendInfo>();
 
-        foreach (KeyValuePair<string, FriendInfo> pair in ourFriends)
+        // A null list (no friends key in the response) removes no one.
+        if (friends != null)
         {
-            bool isStillFriend = false;
-            foreach (FriendInfo friendInfo in friends)
+            foreach (KeyValuePair<string, FriendInfo> pair in ourFriends)
             {
-                if (friendInfo.uid == pair.Key)
+                bool isStillFriend = false;
+                foreach (FriendInfo friendInfo in friends)
                 {
-                    isStillFriend = true;
-                    break;
+                    if (friendInfo.uid == pair.Key)
+                    {
+                        isStillFriend = true;
+                        break;
+                    }
                 }
-            }
-            if (!isStillFriend)
-            {
-                shouldBeRemoved.Add(pair.Value);
+                if (!isStillFriend)
+                {
+                    shouldBeRemoved.Add(pair.Value);
+                }
             }
         }
 
