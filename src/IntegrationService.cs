@@ -438,7 +438,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 	}
 
     /// <summary>
-    /// No retry here. callback runs only on success, and a failure only writes a log line.
+    /// No retry here. callback runs on success and, after a log line, on failure too, when the
+    /// request holds no response.
     /// </summary>
     protected IEnumerator SendPostRequestBytes(AbstractRequest request, ResponseCallback callback)
     {
@@ -447,7 +448,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             if (request1.exception != null)
             {
                 Debug.Log("Failed to process request to " + request.url + " error:" + request1.exception);
-                
+                callback(www);
             }
             else
             {
@@ -623,7 +624,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             {
                 SaveLogInfo remoteSaveInfo = WWWRequestEncoder.DecodeResponse(request, SaveLogInfo.Deserialize);
 
-                string remoteSaveHash = remoteSaveInfo.saveHash;
+                string remoteSaveHash = remoteSaveInfo != null ? remoteSaveInfo.saveHash : null;
                 
                 Debug.LogWarning("SAVE: remoteSaveInfo (hash): " + remoteSaveInfo);
                 Debug.LogWarning("SAVE: localSaveHash:" + saveState.localSaveHash);
@@ -1190,9 +1191,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 
     internal void ResolveMergeDialogAsServer(SaveLogInfo remoteSaveInfo, Transform popup)
     {
+        // LoadServerSave sets Ready and signals the callback once the server save has loaded.
         LoadServerSave(remoteSaveInfo);
-        Ready = true;
-        callback.OnAuthorizationSuccessSaveReady();
 
         if (popup != null)
             NGUITools.DestroyImmediate(popup.gameObject);
@@ -1272,6 +1272,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             }
             catch (Exception e)
             {
+                Ready = true;
                 //если сейв битый - загружаем локальный даже с пустым хэшем!
                 if (localSaveBroken)
                 {
@@ -1375,7 +1376,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         catch (Exception e)
         {
             Debug.LogWarning(e);
-            return decoder(decryptedData);
+            return decoder("");
         }
     }
 
@@ -1438,7 +1439,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 	        },
 			(wwwRequest) =>
 			{
-				Debug.LogError("Request:" + wwwRequest + " error: [" + wwwRequest.www.exception + "]");
+				Debug.LogError("Request:" + wwwRequest + " error: [" + (wwwRequest != null ? wwwRequest.www.exception : null) + "]");
 			}));
         }
     }
@@ -1832,6 +1833,10 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
                                                                                   Debug.Log("SAVE: nothing we can do.");
                                                                               }
                                                                           }));
+                    }
+                    else
+                    {
+                        saveTimer = null;
                     }
                 }
                 else
@@ -2694,20 +2699,24 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 
         List<FriendInfo> shouldBeRemoved = new List<FriendInfo>();
 
-        foreach (KeyValuePair<string, FriendInfo> pair in ourFriends)
+        // A null list (no friends key in the response) removes no one.
+        if (friends != null)
         {
-            bool isStillFriend = false;
-            foreach (FriendInfo friendInfo in friends)
+            foreach (KeyValuePair<string, FriendInfo> pair in ourFriends)
             {
-                if (friendInfo.uid == pair.Key)
+                bool isStillFriend = false;
+                foreach (FriendInfo friendInfo in friends)
                 {
-                    isStillFriend = true;
-                    break;
+                    if (friendInfo.uid == pair.Key)
+                    {
+                        isStillFriend = true;
+                        break;
+                    }
                 }
-            }
-            if (!isStillFriend)
-            {
-                shouldBeRemoved.Add(pair.Value);
+                if (!isStillFriend)
+                {
+                    shouldBeRemoved.Add(pair.Value);
+                }
             }
         }
 
@@ -3134,12 +3143,12 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
                     if (serverProgress.GetTotalCompletedLevelsCount() > localProgress.GetTotalCompletedLevelsCount())
                     {
                         Debug.Log("Take server save");
-                        ResolveMergeDialogAsServer(remoteSaveInfo, null);
+                        ResolveMergeDialogAsServer(remoteSaveInfo, popup);
                     }
                     else
                     {
                         Debug.Log("Take local save");
-                        ResolveMergeDialogAsLocal(remoteSaveInfo, null);
+                        ResolveMergeDialogAsLocal(remoteSaveInfo, popup);
                     }
                 }
             }
