@@ -105,24 +105,24 @@ public static class BonusSetup {
         BonusHistory bonusHistory = historyHolder.GetHistory(bonus.bonusId);
         switch (bonus.bonusType) {
             case BonusType.PER_DAY_CHAINED:
-                // First ever use starts the chain at day 1 and reports the bonus as available.
+                // First ever use starts the chain with no day used yet and reports the bonus as
+                // available; the update after Process counts today's use.
                 if (bonusHistory == null) {
                     UpdateBonusData(bonus, historyHolder);
                     return true;
                 }
 
                 // Day numbers are whole days since 1970; for example 1.5 days of milliseconds
-                // truncates to day 1. lastUsed is measured from a local-time epoch while the
-                // current day uses a UTC epoch.
+                // truncates to day 1. lastUsed is kept in UTC, so both days use the UTC epoch.
                 int lastUsed = (int)(
-                    (bonusHistory.lastUsed - new DateTime(1970, 1, 1).ToLocalTime()).TotalMilliseconds / 86400000);
+                    (bonusHistory.lastUsed - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 int serverTime = (int)(
                     (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 // Already claimed today, so nothing is offered.
                 if (lastUsed == serverTime)
                     return false;
 
-                // A gap of more than one day advances the stored history before reporting the
+                // A gap of more than one day restarts the stored chain before reporting the
                 // bonus as available.
                 if (serverTime - lastUsed > 1) {
                     UpdateBonusData(bonus, historyHolder);
@@ -159,12 +159,12 @@ public static class BonusSetup {
         switch (bonus.bonusType) {
             case BonusType.PER_DAY_CHAINED:
                 if (bonusHistory == null) {
-                    bonusHistory = new BonusHistory(DateTime.UtcNow, 1);
+                    bonusHistory = new BonusHistory(DateTime.UtcNow, 0);
                     break;
                 }
 
                 int lastUsed = (int)(
-                    (bonusHistory.lastUsed - new DateTime(1970, 1, 1).ToLocalTime()).TotalMilliseconds / 86400000);
+                    (bonusHistory.lastUsed - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 int serverTime = (int)(
                     (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 // Consecutive day: chainedUse wraps from days back to 1, so with days = 7 the
@@ -178,11 +178,11 @@ public static class BonusSetup {
                     break;
                 }
 
-                // After a gap of more than one day the counter still increases rather than
-                // resetting.
+                // After a gap of more than one day the chain starts over; the same-day update
+                // after Process then counts today's use.
                 if (serverTime - lastUsed > 1) {
                     bonusHistory.lastUsed = DateTime.UtcNow;
-                    bonusHistory.chainedUse += 1;
+                    bonusHistory.chainedUse = 0;
                     break;
                 }
 

@@ -1,3 +1,5 @@
+using System;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -21,5 +23,37 @@ public class StartTests
         Assert.Equal(6, The.gameLogic.cells.GetLength(1));
         foreach (Cell cell in The.gameLogic.cells) Assert.NotNull(cell.candy);
         Assert.Contains("movesPanel/leftMoves \"25\"", Game.Screen());
+    }
+
+    [Fact]
+    public void DailyBonusStartsEachChainAtTheFirstRewardAndCountsDaysInUtc()
+    {
+        Runtime.Reset();
+        PlayerPrefs.FilePath = null;
+        PlayerPrefs.DeleteAll();
+        var service = new GameObject().AddComponent<IntegrationService>();
+
+        // A first claim, and a claim after a gap of days, both give the first day's reward.
+        BonusSetup.GrantChainedBonusIfAvailable(service);
+        var holder = new BonusHistoryHolder(null);
+        holder.AddHistory("chainedBonus", new BonusHistory(DateTime.UtcNow.AddDays(-3), 2));
+        Assert.True(BonusSetup.IsBonusAvailable(BonusKind.ChainedBonus, holder));
+        BonusSetup.GetBonus(BonusKind.ChainedBonus).Process(service, holder);
+        Assert.Equal(new[] { 0, 0 }, service.LoginData.bonuses.ConvertAll(b => b.day));
+
+        // Claimed at midnight UTC today: a player three hours east of UTC is offered nothing more today.
+        string tz = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT-3");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            holder.AddHistory("chainedBonus", new BonusHistory(DateTime.UtcNow.Date, 1));
+            Assert.False(BonusSetup.IsBonusAvailable(BonusKind.ChainedBonus, holder));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", tz);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 }
