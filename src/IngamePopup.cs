@@ -63,7 +63,7 @@ public class IngamePopup : MonoBehaviour
 
 	protected void Update()
 	{
-		// Every popup instance checks this. CloseLast acts on the last registered popup, not
+		// Every popup instance checks this. CloseLast acts on the last shown popup, not
 		// necessarily on this one.
 		if (Utils.BackButtonWasPressed())
 		{
@@ -567,9 +567,10 @@ public class IngamePopup : MonoBehaviour
 	{
 		if (popups.Count > 0)
 		{
-			IngamePopup lastVisiblePopup = GetLastVisiblePopup();
-			// Only the last registered popup is considered. If it isn't shown, nothing closes,
-			// even when an earlier popup is.
+			// Only the last popup that is shown or still hiding is considered, so a popup hidden
+			// earlier no longer keeps the back key from an earlier shown one. One that is hiding
+			// is left alone, so one press closes one popup.
+			IngamePopup lastVisiblePopup = popups.FindLast(popup => popup.popupShown || popup.popupInHidingProcess);
 			if (lastVisiblePopup != null && lastVisiblePopup.popupShown)
 			{
 				lastVisiblePopup.OnEscape();
