@@ -228,7 +228,7 @@ public class Cell
 
             The.gameLogic.Unlock();
 
-            if (!candy.CanBurn())
+            if (!candy.CanBurn() || i == 19)
                 break;
 
             // The reference is kept because ClearCell detaches the candy from this cell before the
