@@ -142,9 +142,9 @@ public static class GlobalSetup
 
 	private static void SetProjectConfigRaw(ProjectConfig config)
 	{
-		// Device ID and BuildSetup.Init run only on the first call, but the platform is recomputed
-		// on every call.
-		if (projectConfig == null)
+		// Device ID and BuildSetup.Init run only on the first call with a config, but the platform
+		// is recomputed on every call.
+		if (projectConfig == null && config != null)
 		{
 			projectConfig = config;
 			if (projectConfig != null)
