@@ -106,7 +106,7 @@ public class LanguageSelectorSmall : MonoBehaviour
 			// secondRadialStart and measured from +y toward +x. Example: three buttons, size 90,
 			// start 0 give angles 0°, 45° and 90°. The positions are then (0, 205), (145, 145) and
 			// (205, 0).
-			float angle = (float)num / (float)(list.Count - 1) * (3.14159274f / num2) + num3;
+			float angle = (float)num / (float)Mathf.Max(list.Count - 1, 1) * (3.14159274f / num2) + num3;
 			float x = (float)secondButtonSizeX * Mathf.Sin(angle);
 			float y = (float)secondButtonSizeY * Mathf.Cos(angle);
 			item.localPosition = new Vector3(x, y, 0f);
