@@ -226,9 +226,9 @@ public class LineCandy : ColorCandy {
 		if (orientation == LineCandyOrientation.Horizontal) {
 			
 			GameObject gameObj1 = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
-			// This wave lives 4 s; the other three waves live 1 s. Each is moved 18 units over 8
-			// s, so only the first part of that travel is ever shown.
-			Destroy (gameObj1, 4f);
+			// Every wave lives 1 s. Each is moved 18 units over 8 s, so only the first part of
+			// that travel is ever shown.
+			Destroy (gameObj1, 1f);
 			iTween.MoveBy(gameObj1, new Vector3(18, 0, 0), 8f);
 
 			GameObject gameObj2 = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
