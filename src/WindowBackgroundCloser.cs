@@ -38,7 +38,7 @@ internal class WindowBackgroundCloser : MonoBehaviour
 	private void SetSize()
 	{
 		base.transform.localScale = Vector3.one;
-		base.transform.localPosition = new Vector3(0f, 0f, base.transform.localPosition.z + 1f);
+		base.transform.localPosition = new Vector3(0f, 0f, 1f);
 		UIWidget component = base.transform.GetComponent<UIWidget>();
 		if (component != null)
 		{
