@@ -210,7 +210,7 @@ public class TextAnimation : MonoBehaviour
 		int scaleX = 8;
 		int scaleY = 12;
 		
-		Vector3 vectorX = new Vector3(0, (count % maxX)*scaleX - (maxX-1)*scaleX/2, 0);
+		Vector3 vectorX = new Vector3((count % maxX)*scaleX - (maxX-1)*scaleX/2, 0, 0);
 		Vector3 vectorY = new Vector3(0, ((int)colorKind) * scaleY, 0);
 		
 		return vectorX + vectorY;
