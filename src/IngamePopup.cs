@@ -567,10 +567,10 @@ public class IngamePopup : MonoBehaviour
 	{
 		if (popups.Count > 0)
 		{
+			IngamePopup lastVisiblePopup = GetLastVisiblePopup();
 			// Only the last popup that is shown or still hiding is considered, so a popup hidden
 			// earlier no longer keeps the back key from an earlier shown one. One that is hiding
 			// is left alone, so one press closes one popup.
-			IngamePopup lastVisiblePopup = popups.FindLast(popup => popup.popupShown || popup.popupInHidingProcess);
 			if (lastVisiblePopup != null && lastVisiblePopup.popupShown)
 			{
 				lastVisiblePopup.OnEscape();
@@ -620,9 +620,8 @@ public class IngamePopup : MonoBehaviour
 
 	public static IngamePopup GetLastVisiblePopup()
 	{
-		// Throws on an empty list, and callers check Count first. Returns the last registered
-		// popup whether or not it is visible.
-		return popups[popups.Count - 1];
+		// The last registered popup that is shown or still hiding, or null when there is none.
+		return popups.FindLast(popup => popup.popupShown || popup.popupInHidingProcess);
 	}
 
 	public static bool PopupsShown()
