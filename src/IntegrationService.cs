@@ -1106,7 +1106,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         }
         else if (CurrentGifts.Count > 0)
         {
-            var giftResponse = PeekGift();
+            var giftResponse = TakeGift();
 
             shownGiftPopup = true;
             GuiBase.ShowReceivedGiftPopup(giftResponse, recheckGiftsAndBonuses);
@@ -1126,7 +1126,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     /// Takes the oldest gift off the list after passing it to ProcessGift, so each gift is
     /// processed once.
     /// </summary>
-    private GiftResponse PeekGift()
+    private GiftResponse TakeGift()
     {
         if (CurrentGifts.Count > 0)
         {
