@@ -2439,7 +2439,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     public void StartChat(string msg, MsgType type, Action<List<ChatMsg>> action, string roomName)
     {
 
-        StartCoroutine(SendPostRequest(GetChatMessage(lastChatPos, msg, roomName, type), (www) =>
+        StartCoroutine(SendPostRequest(GetSendMessageRequest(lastChatPos, msg, roomName, type), (www) =>
                                                                                  {
                                                                                      List<ChatMsg> chatMsg = WWWRequestEncoder.DecodeResponseArray<ChatMsg>(www, ChatMsg.DeserializeJson);
                                                                                      // lastChatPos moves to the id of the last message
@@ -2490,14 +2490,14 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         return request;
     }
 
-    private AbstractRequest GetChatMessage(int pos, string msg, string rmNm, MsgType type)
+    private AbstractRequest GetSendMessageRequest(int pos, string msg, string roomName, MsgType type)
     {
         if (currentAuth == null)
         {
             return null;
         }
 
-        AbstractRequest request = new SendMessageRequest(pos, msg, rmNm, type);
+        AbstractRequest request = new SendMessageRequest(pos, msg, roomName, type);
         WrapRequest(request);
 
         return request;
