@@ -374,16 +374,16 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
             yield break;
         }
         
-        www.www.Send((request1) => {
-            if (request1.exception != null)
+        www.www.Send((sent) => {
+            if (sent.exception != null)
             {
-                Debug.Log("Failed to process request to " + request.url + " error:" + request1.exception);
+                Debug.Log("Failed to process request to " + request.url + " error:" + sent.exception);
 
                 //try again without fallback
-                www.www.Send((request2) => {
-	                if (request2.exception != null)
+                www.www.Send((resent) => {
+	                if (resent.exception != null)
 	                {
-						Debug.Log("Failed to re-process request to " + request.url + " error:" + request2.exception);
+						Debug.Log("Failed to re-process request to " + request.url + " error:" + resent.exception);
 		                callback(www);
 	                }
 	                else
@@ -414,14 +414,14 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 			yield break;
 		}
 
-		www.www.Send((request1) => {
-			if (request1.exception != null)
+		www.www.Send((sent) => {
+			if (sent.exception != null)
 			{
-				request1.wwwFallback = !request1.wwwFallback;
-				www.www.Send((request2) => {
-					if (request2.exception != null)
+				sent.wwwFallback = !sent.wwwFallback;
+				www.www.Send((resent) => {
+					if (resent.exception != null)
 					{
-						Debug.Log("Failed to re-process request to " + request.url + " error:" + request2.exception);
+						Debug.Log("Failed to re-process request to " + request.url + " error:" + resent.exception);
 						failed(www);
 					}
 					else
@@ -444,10 +444,10 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     protected IEnumerator SendPostRequestBytes(AbstractRequest request, ResponseCallback callback)
     {
         WWWRequest www = WWWRequestEncoder.EncodeRequestWWWPost(request);
-        www.www.Send((request1) => {
-            if (request1.exception != null)
+        www.www.Send((sent) => {
+            if (sent.exception != null)
             {
-                Debug.Log("Failed to process request to " + request.url + " error:" + request1.exception);
+                Debug.Log("Failed to process request to " + request.url + " error:" + sent.exception);
                 callback(www);
             }
             else
@@ -1033,7 +1033,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     /// received gift, then the one-time mass-gift offer. recheckGiftsAndBonuses runs when a popup
     /// closes and shows the next item. Does nothing until Ready.
     /// </summary>
-    internal void ShowGiftsAndBonusesPopup(IngamePopup prevPopupTransform = null)
+    internal void ShowGiftsAndBonusesPopup(IngamePopup prevPopup = null)
     {
         if (!Ready)
         {
@@ -2519,8 +2519,8 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     void Update()
     {
         List<WealthType> remove = new List<WealthType>();
-        List<KeyValuePair<WealthType, DateTimeTimer>> keyValuePairs = new List<KeyValuePair<WealthType, DateTimeTimer>>(incomeMap);
-        foreach (KeyValuePair<WealthType, DateTimeTimer> pair in keyValuePairs)
+        List<KeyValuePair<WealthType, DateTimeTimer>> incomeTimers = new List<KeyValuePair<WealthType, DateTimeTimer>>(incomeMap);
+        foreach (KeyValuePair<WealthType, DateTimeTimer> pair in incomeTimers)
         {
             if (pair.Key == WealthType.LIVES && pair.Value.IsEnded())
             {
@@ -2541,12 +2541,10 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     /// </summary>
     public float GetNextWealthUpdateDelay(WealthType type)
     {
-        DateTimeTimer date;
-        if (incomeMap.TryGetValue(type, out date))
+        DateTimeTimer timer;
+        if (incomeMap.TryGetValue(type, out timer))
         {
-            float left = date.Left();
-
-            return left;
+            return timer.Left();
         }
         return 0;
     }
