@@ -72,7 +72,7 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
         Debug.LogWarning(Time.time + ": request at " + request.url);
         var startTime = Time.time;
         yield return StartCoroutine(auth.www.WaitForResponse());
-        var finishTime = Time.time - startTime;
+        var duration = Time.time - startTime;
         
         Debug.LogWarning(Time.time + ": yield return auth");
         
@@ -88,7 +88,7 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
 
             loginToken = WWWRequestEncoder.DecodeResponse<LoginToken>(auth,LoginToken.Deserialize);
             
-            Debug.LogWarning(Time.time + ": (" + finishTime + ") loginToken: " + loginToken + ". DeviceID: "
+            Debug.LogWarning(Time.time + ": (" + duration + ") loginToken: " + loginToken + ". DeviceID: "
                             + GlobalSetup.DeviceID 
                             );
         }
@@ -216,9 +216,9 @@ public abstract class AbstractPaymentService : SingletonScript, IPaymentService
         }
         var www = WWWRequestEncoder.EncodeRequestWWWPost(request);
 
-        www.www.Send(request1 =>
+        www.www.Send(sent =>
         {
-            if (request1.exception != null)
+            if (sent.exception != null)
             {
                 Debug.Log("Exception while processing request " + www.www.exception);
                 callback(www);
