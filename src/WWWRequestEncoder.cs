@@ -64,8 +64,7 @@ class WWWRequestEncoder
                 headers.Add(pair.Key, pair.Value);
             }
         }
-        var www = new WWWRequest(lobbyServerAddress + request.url, body, headers, random);
-        return www;
+        return new WWWRequest(lobbyServerAddress + request.url, body, headers, random);
     }
 
     public static WWWRequest EncodeRequestToUrl(AbstractRequest request, string lobbyServerAddress)
@@ -85,8 +84,7 @@ class WWWRequestEncoder
                 headers.Add(pair.Key, pair.Value);
             }
         }
-        var www = new WWWRequest(lobbyServerAddress + request.url, body, headers, random);
-        return www;
+        return new WWWRequest(lobbyServerAddress + request.url, body, headers, random);
     }
 
     internal static string GetSig(string body, string randomData)
@@ -97,15 +95,14 @@ class WWWRequestEncoder
 
     private static string GetRandomData()
     {
-        var strin = new System.Text.StringBuilder();
+        var chars = new System.Text.StringBuilder();
         for (int i = 0; i < Random.Range(10, 16); i++)
         {
             char c = System.Convert.ToChar(Random.Range(26, 65));
-            strin.Append(c);
+            chars.Append(c);
         }
 
-        var r = ByteArrayToHexString(Utils.UTF8GetBytes(strin.ToString()));
-        return r;
+        return ByteArrayToHexString(Utils.UTF8GetBytes(chars.ToString()));
     }
 
     static public WWWRequest EncodeRequestWWWGet(AbstractRequest request, string lobbyServerAddress)
@@ -125,8 +122,7 @@ class WWWRequestEncoder
             sigOriginal.Append(pair.Key).Append('=').Append(pair.Value);
         }
         str.Append("&r=").Append(random).Append("&sig=" + GetSig(sigOriginal.ToString(), random));
-        var www = new WWWRequest(str.ToString(), random);
-        return www;
+        return new WWWRequest(str.ToString(), random);
     }
 
     static public T DecodeResponse<T>(WWWRequest data, System.Func<string, T> decoder) where T : class
@@ -166,9 +162,9 @@ class WWWRequestEncoder
             Debug.Log("Response on url:" + request.www.uri.AbsoluteUri + ": <<<" + text + ">>>");
             if (text.Contains("{\"_t\":\"" + "Error" + "\""))
                 throw new ErrorException(ErrorRequest.Deserialize(text));
-            var json_request = Boomlagoon.JSON.JSONArray.Parse(text);
+            var entries = Boomlagoon.JSON.JSONArray.Parse(text);
             var list = new List<T>();
-            foreach (var entry in json_request)
+            foreach (var entry in entries)
             {
                 list.Add(requestDecoder(entry.Obj));
             }
@@ -221,8 +217,8 @@ class WWWRequestEncoder
 
         foreach (byte B in Bytes)
         {
-            Result.Append(HexAlphabet[(int)(B >> 4)]);
-            Result.Append(HexAlphabet[(int)(B & 0xF)]);
+            Result.Append(HexAlphabet[B >> 4]);
+            Result.Append(HexAlphabet[B & 0xF]);
         }
 
         return Result.ToString();
