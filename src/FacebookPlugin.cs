@@ -67,8 +67,7 @@ internal class FacebookPlugin : ProxyPaymentService
 	{
 		// The profile JSON from the Graph call is sent Base64-encoded, so this request is complete
 		// only after FbInit has filled uid and data.
-		AuthRequest authRequest = new FbAuthRequest(uid, "fba", data, GlobalSetup.GameId);
-		return authRequest;
+		return new FbAuthRequest(uid, "fba", data, GlobalSetup.GameId);
 	}
 
 	public override void InviteFriends()
