@@ -56,30 +56,30 @@ public static class ShareFunctions
         return new ShareObject(ShareActionTypes.Win, img, arr){CurrentLevelIndex = The.Level.Index};
     }
 
-    public static ShareObject GetShareObjectBonus(BonusResponse kind)
+    public static ShareObject GetShareObjectBonus(BonusResponse bonus)
     {
         DictionaryFixed<string, string> arr = new DictionaryFixed<string, string>();
 
-        string img = GetImageFolder() + "Bonus/" + kind.rewardType + ".png";
-        arr.Add("day", (kind.day + 1).ToString());
-        switch (kind.rewardType)
+        string img = GetImageFolder() + "Bonus/" + bonus.rewardType + ".png";
+        arr.Add("day", (bonus.day + 1).ToString());
+        switch (bonus.rewardType)
         {
             case RewardType.RUBIES:
             case RewardType.GOLD:
             case RewardType.LIFE:
             case RewardType.STARS:
-                arr.Add("bonusAmount", kind.amount + " " + Localization.Get(kind.rewardType.ToString()));
+                arr.Add("bonusAmount", bonus.amount + " " + Localization.Get(bonus.rewardType.ToString()));
                 break;
             case RewardType.ITEM:
-                arr.Add("bonusAmount", Localization.Get(kind.name));
-                img = GetImageFolder() + "Artifact/" + kind.name + ".png";
+                arr.Add("bonusAmount", Localization.Get(bonus.name));
+                img = GetImageFolder() + "Artifact/" + bonus.name + ".png";
                 break;
             default:
 
                 break;
         }
 
-        switch (kind.bonusType)
+        switch (bonus.bonusType)
         {
             case BonusType.PER_DAY_CHAINED:
                 return new ShareObject(ShareActionTypes.BonusDaily, img, arr);
