@@ -19,24 +19,24 @@ internal class NopayPaymentService : StandalonePaymentService
 		
 		private void OnApplicationQuit()
 		{
-			string pathAbout = Application.dataPath;
+			string playerFolder = Application.dataPath;
 			if(Application.platform == RuntimePlatform.OSXPlayer )
 			{
 				// The file play.url is read from beside the built player. On macOS dataPath is
 				// inside the .app bundle, so two extra levels are climbed.
-				pathAbout += "/../../";
+				playerFolder += "/../../";
 			}
 			else if(Application.platform == RuntimePlatform.WindowsPlayer)
 			{
-				pathAbout += "/../"; 
+				playerFolder += "/../"; 
 			}
 			else
 			{
-				pathAbout += "/";
+				playerFolder += "/";
 			}
 			
 			// Throws when the file is missing; nothing here catches it.
-			var gameUrl = File.ReadAllText(pathAbout + "play.url");
+			var gameUrl = File.ReadAllText(playerFolder + "play.url");
 			
 			Application.OpenURL(gameUrl);
 
