@@ -164,9 +164,9 @@ public abstract class StandalonePaymentService : AbstractPaymentService
 			// lastIncome at t and 2 lives added, it comes at t + 3*600.
 			DateTime nextIncomeAt = lastIncome.AddSeconds(RubySetup.LifeIncomeDelay * (1 + addedLives));
 			Debug.LogWarning("Next increase at: " + nextIncomeAt);
-			TimeSpan ttillIncrease = nextIncomeAt - DateTime.UtcNow;
-			Debug.LogWarning("Next income in: " + (long)ttillIncrease.TotalSeconds);
-			The.IntegrationService.SetSecondsTilNextIncome(WealthType.LIVES, (long)ttillIncrease.TotalSeconds);
+			TimeSpan timeTillIncrease = nextIncomeAt - DateTime.UtcNow;
+			Debug.LogWarning("Next income in: " + (long)timeTillIncrease.TotalSeconds);
+			The.IntegrationService.SetSecondsTilNextIncome(WealthType.LIVES, (long)timeTillIncrease.TotalSeconds);
 		}
 	}
 }
