@@ -89,8 +89,8 @@ abstract class AbstractWebPlatform : AbstractPaymentService
             {
                 try
                 {
-                    List<W> wealths = WWWRequestEncoder.DecodeResponseArray<W>(request1,W.DeserializeJson);
-                    foreach (W w in wealths)
+                    List<WealthResponse> wealths = WWWRequestEncoder.DecodeResponseArray<WealthResponse>(request1,WealthResponse.DeserializeJson);
+                    foreach (WealthResponse w in wealths)
                     {
                         WealthType wealthType = (WealthType) Enum.Parse(typeof (WealthType), w.type);
                         The.IntegrationService.Set(wealthType, w.balance);

@@ -51,11 +51,11 @@ public abstract class StandalonePaymentService : AbstractPaymentService
 			{
 				try
 				{
-					List<W> w = WWWRequestEncoder.DecodeResponseArray(request, W.DeserializeJson);
+					List<WealthResponse> w = WWWRequestEncoder.DecodeResponseArray(request, WealthResponse.DeserializeJson);
 					
 					if(wealthRequest == null) { return; }
 					
-					foreach (W model in w)
+					foreach (WealthResponse model in w)
 					{
 						WealthType type = (WealthType) Enum.Parse(typeof(WealthType), model.type);
 						Debug.Log("W:"+model.balance+": of "+model.type);

@@ -4,29 +4,29 @@ using Boomlagoon.JSON;
 /// type stays an unchecked string. balance is narrowed to int, while secondsTillNext keeps the full
 /// long.
 /// </summary>
-public class W : RequestDecoder<W>
+public class WealthResponse : RequestDecoder<WealthResponse>
 {
 	public string type;
 	public int balance;
 	public long secondsTillNext;
 
-	public W()
+	public WealthResponse()
 	{
 	}
 	
-	public static W Deserialize(string s)
+	public static WealthResponse Deserialize(string s)
 	{
 		return DeserializeJson(JsonObject.Parse(s));
 	}
 
-	public static W DeserializeJson(JsonObject source)
+	public static WealthResponse DeserializeJson(JsonObject source)
 	{
 		if (source == null)
 		{
 			return null;
 		}
 		
-		return new W
+		return new WealthResponse
 		{
 			type = source.GetString("type"),
 			balance = (int)source.GetLong("balance"),
