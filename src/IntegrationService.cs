@@ -2091,7 +2091,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 			        {
 				        return;
 			        }
-			        P p = WWWRequestEncoder.DecodeResponse<P>(request1, P.Deserialize);
+			        PingResponse p = WWWRequestEncoder.DecodeResponse<PingResponse>(request1, PingResponse.Deserialize);
 
 			        if (p != null)
 			        {
