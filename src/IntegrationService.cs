@@ -2838,7 +2838,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         
 		if (!PartnerSetup.CurrentPartnerConfig.AuthDisabled)
 		{
-			LInfo responseObject = LInfo.Deserialize(lobbies.text);
+			LobbyServerList responseObject = LobbyServerList.Deserialize(lobbies.text);
 
 			if (responseObject != null)
 			{
