@@ -24,20 +24,20 @@ public class GetFriendsResponse : RequestDecoder<GetFriendsResponse>
 			return null;
 		}
 
-		GetFriendsResponse _GetFriendsResponse_ = new GetFriendsResponse();
-		JSONArray _JSONArray_friends = source.GetArray("friends");
+		GetFriendsResponse result = new GetFriendsResponse();
+		JSONArray friendsArray = source.GetArray("friends");
 		// An absent friends key leaves the list null, not empty. SerializeJson then omits the key,
 		// so an empty list and a missing one stay distinct.
-		if (_JSONArray_friends != null)
+		if (friendsArray != null)
 		{
-			_GetFriendsResponse_.friends = new List<FriendInfo>();
-			foreach (JSONValue _JSONValue in _JSONArray_friends)
+			result.friends = new List<FriendInfo>();
+			foreach (JSONValue element in friendsArray)
 			{
-				FriendInfo _FriendInfo_ = FriendInfo.DeserializeJson(_JSONValue.Obj);
-				_GetFriendsResponse_.friends.Add(_FriendInfo_);
+				FriendInfo friend = FriendInfo.DeserializeJson(element.Obj);
+				result.friends.Add(friend);
 			}
 		}
-		return _GetFriendsResponse_;
+		return result;
 	}
 
 	public override string Serialize()
@@ -47,16 +47,16 @@ public class GetFriendsResponse : RequestDecoder<GetFriendsResponse>
 
 	public JsonObject SerializeJson()
 	{
-		JsonObject _JsonObject_ = new JsonObject();
+		JsonObject result = new JsonObject();
 		if (friends != null)
 		{
-			JSONArray _JSONArray_friends = new JSONArray();
-			foreach (FriendInfo _FriendInfo_ in friends)
+			JSONArray friendsArray = new JSONArray();
+			foreach (FriendInfo friend in friends)
 			{
-				_JSONArray_friends.Add(_FriendInfo_.SerializeJson());
+				friendsArray.Add(friend.SerializeJson());
 			}
-			_JsonObject_.Add("friends", _JSONArray_friends);
+			result.Add("friends", friendsArray);
 		}
-		return _JsonObject_;
+		return result;
 	}
 }
