@@ -13,10 +13,10 @@ public class ErrorException : Exception
 	{
 	}
 
-	public ErrorException(ErrorRequest errorObj)
+	public ErrorException(ErrorResponse errorResponse)
 	{
-		code = errorObj.code;
-		error = errorObj.error;
+		code = errorResponse.code;
+		error = errorResponse.error;
 	}
 
 	public override String ToString()

@@ -165,7 +165,7 @@ class WWWRequestEncoder
             var text = request.www.ResponseText();
             Debug.Log("Response on url:" + request.www.uri.AbsoluteUri + ": <<<" + text + ">>>");
             if (text.Contains("{\"_t\":\"" + "Error" + "\""))
-                throw new ErrorException(ErrorRequest.Deserialize(text));
+                throw new ErrorException(ErrorResponse.Deserialize(text));
             var json_request = Boomlagoon.JSON.JSONArray.Parse(text);
             var list = new List<T>();
             foreach (var entry in json_request)
@@ -204,7 +204,7 @@ class WWWRequestEncoder
             var text = request.www.ResponseText();
             Debug.Log("Response on url:" + request.www.uri.AbsoluteUri + ": " + text);
             if (text.Contains("{\"_t\":\"" + "Error" + "\""))
-                throw new ErrorException(ErrorRequest.Deserialize(text));
+                throw new ErrorException(ErrorResponse.Deserialize(text));
             return decoder(text);
         }
         catch (System.Exception ex)

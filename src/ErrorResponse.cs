@@ -3,27 +3,27 @@ using Boomlagoon.JSON;
 /// <summary>
 /// Error carrying a numeric code and a message.
 /// </summary>
-public class ErrorRequest : RequestDecoder<GameUpdate>
+public class ErrorResponse : RequestDecoder<ErrorResponse>
 {
 	public int code;
 	public string error;
 
-	public ErrorRequest()
+	public ErrorResponse()
 	{
 	}
 
-	public ErrorRequest(int code, string error)
+	public ErrorResponse(int code, string error)
 	{
 		this.code = code;
 		this.error = error;
 	}
 
-	public static ErrorRequest Deserialize(string s)
+	public static ErrorResponse Deserialize(string s)
 	{
 		return DeserializeJson(JsonObject.Parse(s));
 	}
 
-	public static ErrorRequest DeserializeJson(JsonObject source)
+	public static ErrorResponse DeserializeJson(JsonObject source)
 	{
 		if (source == null)
 		{
@@ -31,7 +31,7 @@ public class ErrorRequest : RequestDecoder<GameUpdate>
 		}
 		
 		// code is read as long and narrowed to int, and error is copied as given.
-		return new ErrorRequest
+		return new ErrorResponse
 		{
 			code = (int)source.GetLong("code"),
 			error = source.GetString("error")
