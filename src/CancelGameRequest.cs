@@ -31,8 +31,7 @@ public class CancelGameRequest : AbstractRequest
         {
             return null;
         }
-        var o = new CancelGameRequest();
-        return o;
+        return new CancelGameRequest();
     }
 
 
@@ -44,8 +43,7 @@ public class CancelGameRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var o = new JsonObject();
-        return o;
+        return new JsonObject();
     }
 
     public override string url

@@ -54,7 +54,7 @@ public class FriendInfo : RequestDecoder<FriendInfo>
             return null;
         }
 
-        FriendInfo myInfo = new FriendInfo
+        return new FriendInfo
         {
             uid = source.GetString("uid"),
             name = source.GetString("name"),
@@ -62,7 +62,6 @@ public class FriendInfo : RequestDecoder<FriendInfo>
             photo = source.GetString("photo"),
             online = source.GetBoolean("online"),
         };
-        return myInfo;
     }
 
     public override string Serialize()
@@ -72,7 +71,7 @@ public class FriendInfo : RequestDecoder<FriendInfo>
 
     public JsonObject SerializeJson()
     {
-        var obj = new JsonObject
+        return new JsonObject
         {
             {"uid", uid},
             {"name", name},
@@ -80,7 +79,6 @@ public class FriendInfo : RequestDecoder<FriendInfo>
             {"photo", photo},
             {"online", online}
         };
-        return obj;
     }
 
     public override string ToString()

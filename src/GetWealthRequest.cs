@@ -24,8 +24,7 @@ public class GetWealthRequest : AbstractRequest
         {
             return null;
         }
-        var o = new GetWealthRequest();
-        return o;
+        return new GetWealthRequest();
     }
 
 
@@ -37,8 +36,7 @@ public class GetWealthRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var o = new JsonObject();
-        return o;
+        return new JsonObject();
     }
 
     public override string url

@@ -24,8 +24,7 @@ public class IsFriendsOnlineRequest : AbstractRequest
         {
             return null;
         }
-        var o = new IsFriendsOnlineRequest();
-        return o;
+        return new IsFriendsOnlineRequest();
     }
 
 
@@ -37,8 +36,7 @@ public class IsFriendsOnlineRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var o = new JsonObject();
-        return o;
+        return new JsonObject();
     }
 
     public override string url

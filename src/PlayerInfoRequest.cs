@@ -19,8 +19,7 @@ public class PlayerInfoRequest : AbstractRequest {
         {
             return null;
         }
-        PlayerInfoRequest result = new PlayerInfoRequest();
-        return result;
+        return new PlayerInfoRequest();
     }
 
     public override string Serialize()
@@ -30,8 +29,7 @@ public class PlayerInfoRequest : AbstractRequest {
 
     public JsonObject SerializeJson()
     {
-        JsonObject result = new JsonObject();
-        return result;
+        return new JsonObject();
     }
 
     public override string url

@@ -30,8 +30,7 @@ public class ReportTransactionsRequest : AbstractRequest
             return null;
         }
 
-        var myDiamondInfoResponse = new ReportTransactionsRequest();
-        return myDiamondInfoResponse;
+        return new ReportTransactionsRequest();
     }
 
     public override string Serialize()
@@ -41,8 +40,7 @@ public class ReportTransactionsRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var obj = new JsonObject();
-        return obj;
+        return new JsonObject();
     }
 
     public override string url
