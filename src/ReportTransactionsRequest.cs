@@ -23,7 +23,7 @@ public class ReportTransactionsRequest : AbstractRequest
     /// <summary>
     /// Any non-null source yields a fresh empty request, and a null source yields null.
     /// </summary>
-    public static new ReportTransactionsRequest DeserializeJson(JsonObject source)
+    public static ReportTransactionsRequest DeserializeJson(JsonObject source)
     {
         if (source == null)
         {
