@@ -27,16 +27,16 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 			return null;
 		}
 
-		SaveTransactions tt = new SaveTransactions();
+		SaveTransactions result = new SaveTransactions();
 
-		tt.lastTransactionNumber = (int)source.GetLong("lastTransactionNumber");
+		result.lastTransactionNumber = (int)source.GetLong("lastTransactionNumber");
 		
 		JsonObject transactionsObject = source.GetObject("transactions");
 		if (transactionsObject != null)
 		{
 			// An absent key keeps the initializer's empty dictionary, so transactions is never
 			// null after loading.
-			tt.transactions = new DictionaryFixed<int, SaveTransaction>();
+			result.transactions = new DictionaryFixed<int, SaveTransaction>();
 			
 			foreach (KeyValuePair<string, JSONValue> e in transactionsObject)
 			{
@@ -45,11 +45,11 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 				int key = int.Parse(e.Key.TrimStart('+'));
 				SaveTransaction value = SaveTransaction.DeserializeJson(e.Value.Obj);
 				
-				tt.transactions.Add(key, value);
+				result.transactions.Add(key, value);
 			}
 		}
 
-		return tt;
+		return result;
 	}
 
 	public override string Serialize()
@@ -59,22 +59,22 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 	
 	public JsonObject SerializeJson()
 	{
-		JsonObject tt = new JsonObject();
+		JsonObject result = new JsonObject();
 		
-		tt.Add("lastTransactionNumber", lastTransactionNumber);
+		result.Add("lastTransactionNumber", lastTransactionNumber);
 		
 		if (transactions != null)
 		{
-			JsonObject s = new JsonObject();
+			JsonObject transactionsObject = new JsonObject();
 			
 			foreach (KeyValuePair<int, SaveTransaction> k in transactions)
 			{
-				s.Add(k.Key.ToString(), k.Value.SerializeJson());
+				transactionsObject.Add(k.Key.ToString(), k.Value.SerializeJson());
 			}
-			tt.Add("transactions", s);
+			result.Add("transactions", transactionsObject);
 		}
 		
-		return tt;
+		return result;
 	}
 
 	public int StartTransaction(SaveTransaction transaction)
@@ -87,9 +87,9 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 		return lastTransactionNumber;
 	}
 	
-	public void FinishTransaction(int transaction)
+	public void FinishTransaction(int transactionNumber)
 	{
-		transactions.Remove(transaction);
+		transactions.Remove(transactionNumber);
 		Save();
 	}
 
@@ -97,17 +97,17 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 	{
 		try
 		{
-			string t = PlayerPrefs.GetString("SaveTransactions");
-			if (!string.IsNullOrEmpty(t))
+			string json = PlayerPrefs.GetString("SaveTransactions");
+			if (!string.IsNullOrEmpty(json))
 			{
-				return SaveTransactions.Deserialize(t);
+				return SaveTransactions.Deserialize(json);
 			}
 
 			return new SaveTransactions();
 		}
-		catch (System.Exception t)
+		catch (System.Exception e)
 		{
-			Debug.LogError(t);
+			Debug.LogError(e);
 			return new SaveTransactions();
 		}
 	}
@@ -116,13 +116,13 @@ public class SaveTransactions : RequestDecoder<SaveTransactions>
 	{
 		try
 		{
-			string t = Serialize();
-			PlayerPrefs.SetString("SaveTransactions", t);
+			string json = Serialize();
+			PlayerPrefs.SetString("SaveTransactions", json);
 			PlayerPrefs.Save();
 		}
-		catch (System.Exception t)
+		catch (System.Exception e)
 		{
-			Debug.LogError(t);
+			Debug.LogError(e);
 		}
 	}
 
