@@ -33,21 +33,21 @@ public class SyncFriendsRequest : AbstractRequest
         {
             return null;
         }
-        var o = new SyncFriendsRequest();
-        var friends = source.GetArray("friends");
+        var result = new SyncFriendsRequest();
+        var friendsArray = source.GetArray("friends");
         // A missing "friends" array leaves friends null rather than empty. SerializeJson then
         // omits the key, so a null list writes {} while an empty one writes {"friends":[]}.
-        if (friends != null)
+        if (friendsArray != null)
         {
-            o.friends = new List<SyncFriend>();
-            foreach (var item in friends)
+            result.friends = new List<SyncFriend>();
+            foreach (var element in friendsArray)
             {
                 // Elements are read in order, and each is expected to be a JSON object.
-                var i = SyncFriend.DeserializeJson(item.Obj);
-                o.friends.Add(i);
+                var friend = SyncFriend.DeserializeJson(element.Obj);
+                result.friends.Add(friend);
             }
         }
-        return o;
+        return result;
     }
 
 
@@ -59,17 +59,17 @@ public class SyncFriendsRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var o = new JsonObject();
+        var result = new JsonObject();
         if (friends != null)
         {
-            var arr = new JSONArray();
-            foreach (var item in friends)
+            var friendsArray = new JSONArray();
+            foreach (var friend in friends)
             {
-                arr.Add(item.SerializeJson());
+                friendsArray.Add(friend.SerializeJson());
             }
-            o.Add("friends", arr);
+            result.Add("friends", friendsArray);
         }
-        return o;
+        return result;
     }
 
 
