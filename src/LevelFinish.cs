@@ -7,11 +7,11 @@ internal class LevelFinish : GameStat
     /// <summary>
     /// Both enums are stored by name, and timeSpent is the duration the caller passes.
     /// </summary>
-    public LevelFinish(DifficultyLevel difficultyLevel, FinishState isWinner, float timespent)
+    public LevelFinish(DifficultyLevel difficultyLevel, FinishState state, float timespent)
         : base("level_finish")
     {
         difficulty = difficultyLevel.ToString();
-        finishState = isWinner.ToString();
+        finishState = state.ToString();
         timeSpent = timespent;
     }
 }

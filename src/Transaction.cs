@@ -17,10 +17,10 @@ public class Transaction : AbstractRequest
 	{
 	}
 	
-	public Transaction(WealthType type, int value, int balance, TransactionType txType)
+	public Transaction(WealthType type, int delta, int balance, TransactionType txType)
 	{
 		this.type = type;
-		this.delta = value;
+		this.delta = delta;
 		this.balance = balance;
 		this.txType = txType.ToString();
 	}

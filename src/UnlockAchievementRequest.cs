@@ -13,9 +13,9 @@ public class UnlockAchievementRequest : AbstractRequest {
     /// <summary>
     /// value defaults to 1, so a single-argument call reports one unit.
     /// </summary>
-    public UnlockAchievementRequest(string item, int value = 1)
+    public UnlockAchievementRequest(string statName, int value = 1)
     {
-        this.stat_name = item;
+        this.stat_name = statName;
         this.value = value;
     }
 
