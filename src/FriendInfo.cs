@@ -201,12 +201,12 @@ public class FriendInfo : RequestDecoder<FriendInfo>
         float height = mTex.height;
         if (width / height > 1f)
         {
-            height *= ((float)photoW) / width;
+            height *= photoW / width;
             width = photoW;
         }
         else
         {
-            width *= ((float)photoH) / height;
+            width *= photoH / height;
             height = photoH;
         }
         // The UITexture may have been destroyed while the download was running.

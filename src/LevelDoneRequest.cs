@@ -65,7 +65,7 @@ public class LevelDoneRequest : AbstractRequest
         return new JsonObject
         {
             {
-                "level", (long)level
+                "level", level
             }, 
             {
                 "campaign", Utils.EncodeNonAsciiCharacters(campaign.ToString())
@@ -74,7 +74,7 @@ public class LevelDoneRequest : AbstractRequest
                 "win", win
             }, 
             {
-                "scores", (long)scores
+                "scores", scores
             }
         };
     }

@@ -62,7 +62,7 @@ public class SaveLogInfo : RequestDecoder<SaveLogInfo>
                 "createdAt", createdAt
             },
             {
-                "format", (long)format
+                "format", format
             }
         };
     }

@@ -61,7 +61,7 @@ public class ShareLevelRequest : AbstractRequest
         return new JsonObject
         {
             {
-                "level", (long)level
+                "level", level
             }, 
             {
                 "source", source

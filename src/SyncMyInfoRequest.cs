@@ -77,7 +77,7 @@ public class SyncMyInfoRequest : AbstractRequest
                 "gender", gender
             }, 
             {
-                "age", (long)age
+                "age", age
             }, 
             {
                 "lang", lang
