@@ -2091,7 +2091,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
 			        {
 				        return;
 			        }
-			        P p = WWWRequestEncoder.DecodeResponse<P>(request1, P.Deserialize);
+			        PingResponse p = WWWRequestEncoder.DecodeResponse<PingResponse>(request1, PingResponse.Deserialize);
 
 			        if (p != null)
 			        {
@@ -2836,7 +2836,7 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
         
 		if (!PartnerSetup.CurrentPartnerConfig.AuthDisabled)
 		{
-			LInfo responseObject = LInfo.Deserialize(lobbies.text);
+			LobbyServerList responseObject = LobbyServerList.Deserialize(lobbies.text);
 
 			if (responseObject != null)
 			{

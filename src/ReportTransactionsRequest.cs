@@ -23,15 +23,14 @@ public class ReportTransactionsRequest : AbstractRequest
     /// <summary>
     /// Any non-null source yields a fresh empty request, and a null source yields null.
     /// </summary>
-    public static new ReportTransactionsRequest DeserializeJson(JsonObject source)
+    public static ReportTransactionsRequest DeserializeJson(JsonObject source)
     {
         if (source == null)
         {
             return null;
         }
 
-        var myDiamondInfoResponse = new ReportTransactionsRequest();
-        return myDiamondInfoResponse;
+        return new ReportTransactionsRequest();
     }
 
     public override string Serialize()
@@ -41,8 +40,7 @@ public class ReportTransactionsRequest : AbstractRequest
 
     public JsonObject SerializeJson()
     {
-        var obj = new JsonObject();
-        return obj;
+        return new JsonObject();
     }
 
     public override string url

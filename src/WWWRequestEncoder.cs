@@ -161,7 +161,7 @@ class WWWRequestEncoder
             var text = request.www.ResponseText();
             Debug.Log("Response on url:" + request.www.uri.AbsoluteUri + ": <<<" + text + ">>>");
             if (text.Contains("{\"_t\":\"" + "Error" + "\""))
-                throw new ErrorException(ErrorRequest.Deserialize(text));
+                throw new ErrorException(ErrorResponse.Deserialize(text));
             var entries = Boomlagoon.JSON.JSONArray.Parse(text);
             var list = new List<T>();
             foreach (var entry in entries)
@@ -200,7 +200,7 @@ class WWWRequestEncoder
             var text = request.www.ResponseText();
             Debug.Log("Response on url:" + request.www.uri.AbsoluteUri + ": " + text);
             if (text.Contains("{\"_t\":\"" + "Error" + "\""))
-                throw new ErrorException(ErrorRequest.Deserialize(text));
+                throw new ErrorException(ErrorResponse.Deserialize(text));
             return decoder(text);
         }
         catch (System.Exception ex)
