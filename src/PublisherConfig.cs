@@ -28,37 +28,37 @@ internal class AssetBundleServers : DictionaryFixed<string, int>
 
 	public string GetPath(string file)
 	{
-		int num = 0;
-		foreach (var keyValuePair in this)
+		int totalWeight = 0;
+		foreach (var server in this)
 		{
 			// Total weight counts only servers that still work for this file.
-			num += (BuildSetup.brokenUrls.Contains(keyValuePair.Key + file) ? 0 : keyValuePair.Value);
+			totalWeight += (BuildSetup.brokenUrls.Contains(server.Key + file) ? 0 : server.Value);
 		}
-		if (num > 0)
+		if (totalWeight > 0)
 		{
 			// Hashing the device id sends one device to the same server each time. With weights 3
 			// and 1, a remainder of 0 to 2 picks the first server and 3 picks the second.
-			int num1 = Mathf.Abs(Encryption.HashInt(GlobalSetup.DeviceID)) % num;
-			foreach (var keyValuePair1 in this)
+			int pick = Mathf.Abs(Encryption.HashInt(GlobalSetup.DeviceID)) % totalWeight;
+			foreach (var server in this)
 			{
-				var key = keyValuePair1.Key + file;
-				if (BuildSetup.brokenUrls.Contains(key))
+				var url = server.Key + file;
+				if (BuildSetup.brokenUrls.Contains(url))
 				{
 					continue;
 				}
-				if (keyValuePair1.Value > num1)
+				if (server.Value > pick)
 				{
-					return key;
+					return url;
 				}
-				num1 -= keyValuePair1.Value;
+				pick -= server.Value;
 			}
 		}
 		Debug.LogError("No servers available");
 		// When every server is broken or has zero weight, the first entry is used anyway; an empty
 		// map gives an empty string.
-		foreach (var keyValuePair2 in this)
+		foreach (var server in this)
 		{
-			return keyValuePair2.Key + file;
+			return server.Key + file;
 		}
 		return string.Empty;
 	}
