@@ -46,21 +46,21 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         // Every PintHelper.PushMemberName here has a matching PopMemberName, including the nested
         // per-key pairs. Keep them paired when adding members.
         PintHelper.PushMemberName("Resources");
-        var Resources = source.GetObject("Resources");
-        if (Resources != null)
+        var resources = source.GetObject("Resources");
+        if (resources != null)
         {
             // A Resources object in the JSON replaces the constructor's map completely, so types
             // missing from the JSON read as 0 through Get.
             o.Resources = new DictionaryFixed<WealthType, pint>();
-            foreach (var kvp in Resources)
+            foreach (var kvp in resources)
             {
                 // Each key must exactly name a WealthType. Enum.Parse throws on any other name,
                 // and that exception aborts the whole read.
-                WealthType k = (WealthType)Enum.Parse(typeof(WealthType), Utils.DecodeEncodedNonAsciiCharacters(kvp.Key));
-                PintHelper.PushMemberName(k.ToString());
-                var v = pint.Parse(kvp.Value);
+                WealthType type = (WealthType)Enum.Parse(typeof(WealthType), Utils.DecodeEncodedNonAsciiCharacters(kvp.Key));
+                PintHelper.PushMemberName(type.ToString());
+                var amount = pint.Parse(kvp.Value);
                 PintHelper.PopMemberName();
-                o.Resources.Add(k, v);
+                o.Resources.Add(type, amount);
             }
         }
         PintHelper.PopMemberName();
@@ -72,8 +72,8 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
             o.enchants = new HashSet<WealthType>();
             foreach (var item in enchants)
             {
-                WealthType i = (WealthType)Enum.Parse(typeof(WealthType), Utils.DecodeEncodedNonAsciiCharacters(item.Str));
-                o.enchants.Add(i);
+                WealthType enchant = (WealthType)Enum.Parse(typeof(WealthType), Utils.DecodeEncodedNonAsciiCharacters(item.Str));
+                o.enchants.Add(enchant);
             }
         }
         PintHelper.PopMemberName();
@@ -126,14 +126,14 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         PintHelper.PushMemberName("Resources");
         if (Resources != null)
         {
-            var obj1 = new JsonObject();
+            var resources = new JsonObject();
             foreach (var kvp in Resources)
             {
                 PintHelper.PushMemberName(kvp.Key.ToString());
-                obj1.Add(kvp.Key.ToString(), kvp.Value.EncryptForSave());
+                resources.Add(kvp.Key.ToString(), kvp.Value.EncryptForSave());
                 PintHelper.PopMemberName();
             }
-            o.Add("Resources", obj1);
+            o.Add("Resources", resources);
         }
         PintHelper.PopMemberName();
 
