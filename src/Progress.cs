@@ -64,12 +64,12 @@ public class Progress
                     {
                         // Enum.Parse throws on a name the enum lacks. LoadProgressRaw turns that
                         // into an InvalidSaveException.
-                        var dictionary_key =
+                        var campaign =
                             (Campaign) Enum.Parse(typeof(Campaign), Utils.DecodeEncodedNonAsciiCharacters(kv.Key));
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        CampaignProgress dictionary_value = CampaignProgress.DeserializeJson(kv.Value.Obj);
+                        PintHelper.PushMemberName(campaign.ToString());
+                        CampaignProgress campaignProgress = CampaignProgress.DeserializeJson(kv.Value.Obj);
                         PintHelper.PopMemberName();
-                        progress.ProgressByCampaign.Add(dictionary_key, dictionary_value);
+                        progress.ProgressByCampaign.Add(campaign, campaignProgress);
                     }
                 }
 
@@ -83,13 +83,13 @@ public class Progress
                     progress.CompletedLevels = new DictionaryFixed<string, DifficultyLevel>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key = kv.Key;
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value =
+                        var levelName = kv.Key;
+                        PintHelper.PushMemberName(levelName.ToString());
+                        var difficulty =
                             (DifficultyLevel) Enum.Parse(typeof(DifficultyLevel),
                                 Utils.DecodeEncodedNonAsciiCharacters(kv.Value.Str));
                         PintHelper.PopMemberName();
-                        progress.CompletedLevels.Add(dictionary_key, dictionary_value);
+                        progress.CompletedLevels.Add(levelName, difficulty);
                     }
                 }
 
@@ -104,25 +104,25 @@ public class Progress
                         new DictionaryFixed<string, DictionaryFixed<DifficultyLevel, pint>>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key = kv.Key;
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var jsonObject_value = kv.Value.Obj;
-                        DictionaryFixed<DifficultyLevel, pint> dictionary_value =
+                        var levelName = kv.Key;
+                        PintHelper.PushMemberName(levelName.ToString());
+                        var countsJson = kv.Value.Obj;
+                        DictionaryFixed<DifficultyLevel, pint> counts =
                             new DictionaryFixed<DifficultyLevel, pint>();
-                        foreach (var kv_value in jsonObject_value)
+                        foreach (var countPair in countsJson)
                         {
-                            var dictionary_value_key =
+                            var difficulty =
                                 (DifficultyLevel) Enum.Parse(typeof(DifficultyLevel),
-                                    Utils.DecodeEncodedNonAsciiCharacters(kv_value.Key));
-                            PintHelper.PushMemberName(dictionary_value_key.ToString());
-                            var dictionary_value_value = pint.Parse(kv_value.Value);
+                                    Utils.DecodeEncodedNonAsciiCharacters(countPair.Key));
+                            PintHelper.PushMemberName(difficulty.ToString());
+                            var count = pint.Parse(countPair.Value);
                             PintHelper.PopMemberName();
-                            dictionary_value.Add(dictionary_value_key, dictionary_value_value);
+                            counts.Add(difficulty, count);
                         }
 
                         PintHelper.PopMemberName();
 
-                        progress.CompletedLevelsByDifficulty.Add(dictionary_key, dictionary_value);
+                        progress.CompletedLevelsByDifficulty.Add(levelName, counts);
                     }
                 }
 
@@ -136,11 +136,11 @@ public class Progress
                     progress.UnlockedLevels = new DictionaryFixed<string, pint>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key = kv.Key;
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value = pint.Parse(kv.Value);
+                        var levelName = kv.Key;
+                        PintHelper.PushMemberName(levelName.ToString());
+                        var unlocked = pint.Parse(kv.Value);
                         PintHelper.PopMemberName();
-                        progress.UnlockedLevels.Add(dictionary_key, dictionary_value);
+                        progress.UnlockedLevels.Add(levelName, unlocked);
                     }
                 }
 
@@ -154,12 +154,12 @@ public class Progress
                     progress.UnlockedCampaigns = new DictionaryFixed<Campaign, pint>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key =
+                        var campaign =
                             (Campaign) Enum.Parse(typeof(Campaign), Utils.DecodeEncodedNonAsciiCharacters(kv.Key));
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value = pint.Parse(kv.Value);
+                        PintHelper.PushMemberName(campaign.ToString());
+                        var unlocked = pint.Parse(kv.Value);
                         PintHelper.PopMemberName();
-                        progress.UnlockedCampaigns.Add(dictionary_key, dictionary_value);
+                        progress.UnlockedCampaigns.Add(campaign, unlocked);
                     }
                 }
 
@@ -173,12 +173,12 @@ public class Progress
                     progress.StartedCampaigns = new DictionaryFixed<Campaign, pint>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key =
+                        var campaign =
                             (Campaign) Enum.Parse(typeof(Campaign), Utils.DecodeEncodedNonAsciiCharacters(kv.Key));
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value = pint.Parse(kv.Value);
+                        PintHelper.PushMemberName(campaign.ToString());
+                        var started = pint.Parse(kv.Value);
                         PintHelper.PopMemberName();
-                        progress.StartedCampaigns.Add(dictionary_key, dictionary_value);
+                        progress.StartedCampaigns.Add(campaign, started);
                     }
                 }
 
@@ -192,12 +192,12 @@ public class Progress
                     progress.CompletedCampaigns = new DictionaryFixed<Campaign, pint>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key =
+                        var campaign =
                             (Campaign) Enum.Parse(typeof(Campaign), Utils.DecodeEncodedNonAsciiCharacters(kv.Key));
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value = pint.Parse(kv.Value);
+                        PintHelper.PushMemberName(campaign.ToString());
+                        var completed = pint.Parse(kv.Value);
                         PintHelper.PopMemberName();
-                        progress.CompletedCampaigns.Add(dictionary_key, dictionary_value);
+                        progress.CompletedCampaigns.Add(campaign, completed);
                     }
                 }
 
@@ -211,12 +211,12 @@ public class Progress
                     progress.Boosters = new DictionaryFixed<SpellKind, pint>();
                     foreach (var kv in jsonObject)
                     {
-                        var dictionary_key =
+                        var spell =
                             (SpellKind) Enum.Parse(typeof(SpellKind), Utils.DecodeEncodedNonAsciiCharacters(kv.Key));
-                        PintHelper.PushMemberName(dictionary_key.ToString());
-                        var dictionary_value = pint.Parse(kv.Value);
+                        PintHelper.PushMemberName(spell.ToString());
+                        var count = pint.Parse(kv.Value);
                         PintHelper.PopMemberName();
-                        progress.Boosters.Add(dictionary_key, dictionary_value);
+                        progress.Boosters.Add(spell, count);
                     }
                 }
 
@@ -241,15 +241,15 @@ public class Progress
             PintHelper.PushMemberName("ProgressByCampaign");
             if (this.ProgressByCampaign != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.ProgressByCampaign)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.SerializeJson());
+                    entries.Add(kv.Key.ToString(), kv.Value.SerializeJson());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("ProgressByCampaign", serialized_value);
+                serialized.Add("ProgressByCampaign", entries);
             }
 
             PintHelper.PopMemberName();
@@ -258,17 +258,17 @@ public class Progress
             PintHelper.PushMemberName("CompletedLevels");
             if (this.CompletedLevels != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.CompletedLevels)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
                     // CompletedLevels values are written as plain enum names, while pint values go
                     // through EncryptForSave.
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.ToString());
+                    entries.Add(kv.Key.ToString(), kv.Value.ToString());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("CompletedLevels", serialized_value);
+                serialized.Add("CompletedLevels", entries);
             }
 
             PintHelper.PopMemberName();
@@ -277,23 +277,23 @@ public class Progress
             PintHelper.PushMemberName("CompletedLevelsByDifficulty");
             if (this.CompletedLevelsByDifficulty != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.CompletedLevelsByDifficulty)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    JsonObject serialized_value_value = new JsonObject();
-                    foreach (var kv_value in kv.Value)
+                    JsonObject counts = new JsonObject();
+                    foreach (var countPair in kv.Value)
                     {
-                        PintHelper.PushMemberName(kv_value.Key.ToString());
-                        serialized_value_value.Add(kv_value.Key.ToString(), kv_value.Value.EncryptForSave());
+                        PintHelper.PushMemberName(countPair.Key.ToString());
+                        counts.Add(countPair.Key.ToString(), countPair.Value.EncryptForSave());
                         PintHelper.PopMemberName();
                     }
 
-                    serialized_value.Add(kv.Key.ToString(), serialized_value_value);
+                    entries.Add(kv.Key.ToString(), counts);
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("CompletedLevelsByDifficulty", serialized_value);
+                serialized.Add("CompletedLevelsByDifficulty", entries);
             }
 
             PintHelper.PopMemberName();
@@ -302,15 +302,15 @@ public class Progress
             PintHelper.PushMemberName("UnlockedLevels");
             if (this.UnlockedLevels != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.UnlockedLevels)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                    entries.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("UnlockedLevels", serialized_value);
+                serialized.Add("UnlockedLevels", entries);
             }
 
             PintHelper.PopMemberName();
@@ -319,15 +319,15 @@ public class Progress
             PintHelper.PushMemberName("UnlockedCampaigns");
             if (this.UnlockedCampaigns != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.UnlockedCampaigns)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                    entries.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("UnlockedCampaigns", serialized_value);
+                serialized.Add("UnlockedCampaigns", entries);
             }
 
             PintHelper.PopMemberName();
@@ -336,15 +336,15 @@ public class Progress
             PintHelper.PushMemberName("StartedCampaigns");
             if (this.StartedCampaigns != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.StartedCampaigns)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                    entries.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("StartedCampaigns", serialized_value);
+                serialized.Add("StartedCampaigns", entries);
             }
 
             PintHelper.PopMemberName();
@@ -353,15 +353,15 @@ public class Progress
             PintHelper.PushMemberName("CompletedCampaigns");
             if (this.CompletedCampaigns != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.CompletedCampaigns)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                    entries.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("CompletedCampaigns", serialized_value);
+                serialized.Add("CompletedCampaigns", entries);
             }
 
             PintHelper.PopMemberName();
@@ -370,15 +370,15 @@ public class Progress
             PintHelper.PushMemberName("Boosters");
             if (this.Boosters != null)
             {
-                JsonObject serialized_value = new JsonObject();
+                JsonObject entries = new JsonObject();
                 foreach (var kv in this.Boosters)
                 {
                     PintHelper.PushMemberName(kv.Key.ToString());
-                    serialized_value.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                    entries.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                     PintHelper.PopMemberName();
                 }
 
-                serialized.Add("Boosters", serialized_value);
+                serialized.Add("Boosters", entries);
             }
 
             PintHelper.PopMemberName();
