@@ -559,7 +559,7 @@ public class Progress
         // decides HasSaveRaw.
         PlayerPrefs.SetString(SaveFileHash(suffix), hash);
         PlayerPrefs.SetString(SaveFileData(suffix), saveText);
-        PlayerPrefs.SetInt(SaveFileFormat(suffix), 1);
+        PlayerPrefs.SetInt(SaveFileFormat(suffix), GlobalSetup.CurrentSaveFormatVersion);
         PlayerPrefs.SetString(SaveFileName(suffix), profileDescription);
         PlayerPrefs.Save();
     }
