@@ -663,8 +663,7 @@ public class Progress
         Debug.Log("decryptedSaveData:" + plainSaveData);
         PintHelper.SaveRandom = 0;
         PintHelper.CheckSave = true;
-        var decodedProgress = Deserialize(plainSaveData);
-        return decodedProgress;
+        return Deserialize(plainSaveData);
     }
 
     public string GetDescription()
@@ -689,10 +688,8 @@ public class Progress
 
     public int GetCompletedLevelsCount(Campaign campaign)
     {
-        int result = 0;
         CampaignProgress progress = GetCampaignProgress(campaign);
-        result += progress.levelProgress.Count;
-        return result;
+        return progress.levelProgress.Count;
     }
 
     private int GetTotalLevelsCount()
