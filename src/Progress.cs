@@ -785,11 +785,11 @@ public class Progress
             Debug.Log("RewardEveryWin " + reward);
             if (justCompleted)
             {
-                int reward2 = GoldSetup.RubyRewardForMissionOnce[level.Campaign]
+                int onceReward = GoldSetup.RubyRewardForMissionOnce[level.Campaign]
                     .GetIntValue(level.Index, null);
-                The.IntegrationService.Add(WealthType.RUBIES, reward2, TransactionType.BonusIncome);
-                GuiBase.ConfirmPopup(string.Format(Localization.Get("RewardOnce"), reward2));
-                Debug.Log("RewardOnce " + reward2);
+                The.IntegrationService.Add(WealthType.RUBIES, onceReward, TransactionType.BonusIncome);
+                GuiBase.ConfirmPopup(string.Format(Localization.Get("RewardOnce"), onceReward));
+                Debug.Log("RewardOnce " + onceReward);
             }
         }
     }
@@ -1117,17 +1117,17 @@ public class Progress
     /// No lower bound is applied. Every change updates the booster button and saves the whole
     /// session progress.
     /// </summary>
-    internal void ModifyBooster(SpellKind spellKind, int i)
+    internal void ModifyBooster(SpellKind spellKind, int delta)
     {
         int value = GetBoosterCount(spellKind);
-        Boosters[spellKind] = value + i;
+        Boosters[spellKind] = value + delta;
         BoosterButton.UpdateBoosterButton(spellKind);
         Session.SaveProgress();
     }
 
-    public void BuyBooster(SpellKind spellKind, int i)
+    public void BuyBooster(SpellKind spellKind, int count)
     {
-        ModifyBooster(spellKind, i);
+        ModifyBooster(spellKind, count);
     }
 
     public int GetBoosterCount(SpellKind spellKind)
