@@ -149,13 +149,13 @@ public static class GlobalSetup
 			projectConfig = config;
 			if (projectConfig != null)
 			{
-				var strArrays = projectConfig.BundleID.Split(new[] {'.'});
+				var bundleIdParts = projectConfig.BundleID.Split(new[] {'.'});
 				// Game id is the first three characters of the last bundle-id segment, e.g.
 				// "com.studio.tower" gives "tow"; a segment shorter than three characters throws.
-				var str = strArrays[strArrays.Length - 1].Substring(0, 3);
-				Debug.Log("Game Identifier:" + str);
+				var gameId = bundleIdParts[bundleIdParts.Length - 1].Substring(0, 3);
+				Debug.Log("Game Identifier:" + gameId);
 
-				GameId = str;
+				GameId = gameId;
 			}
 			// AssetBundleServers.GetPath hashes this value, so it must be set before any download
 			// path is picked.
