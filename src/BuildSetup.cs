@@ -118,7 +118,7 @@ public static class BuildSetup
     {
         bool demo = ((flags & BuildFlags.Demo) != 0);
         bool minimal = ((flags & BuildFlags.Minimal) != 0);
-	    bool titers = ((flags & BuildFlags.HideStarring) == 0);
+	    bool showStarring = ((flags & BuildFlags.HideStarring) == 0);
 		
 	
         ScenesPack main = new ScenesPack(Pack.MainMenu, true);
@@ -260,7 +260,7 @@ public static class BuildSetup
             natureCampaign.Add("nature23", "Assets/Scenes/NatureCampaign/nature23/nature23.unity");
             natureCampaign.Add("nature24", "Assets/Scenes/NatureCampaign/nature24/nature24.unity");
 			// The starring comic is added only when HideStarring is clear.
-			if (titers)
+			if (showStarring)
 			{
 				natureCampaign.Add("StarringComixScene", "Assets/Scenes/System/StarringComixScene.unity");
 			}
