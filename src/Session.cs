@@ -16,10 +16,9 @@ internal static class Session
             {
                 Progress = Progress.LoadProgressRaw(string.Empty);
 
-                var progress = Progress;
-                if (progress != null)
+                if (Progress != null)
                 {
-                    Debug.LogWarning("<<<<<<< LoadProgress " + progress.GetDescription());
+                    Debug.LogWarning("<<<<<<< LoadProgress " + Progress.GetDescription());
                 }
             }
 
