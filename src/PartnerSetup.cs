@@ -788,21 +788,21 @@ public static class PartnerSetup
         var path = Application.absoluteURL;
         // Splits on '/'. The trailing slash in the result depends on the loop below re-adding '/'
         // after every kept piece.
-        var arr = Utils.Split(path, '/');
+        var pieces = Utils.Split(path, '/');
         // If the URL has no '/', the split yields at most one piece, the loop runs zero times, and
         // the method returns this empty string. Bundle paths then become relative to whatever base
         // the loader uses.
         var url = string.Empty;
         // Stops one short of the end, so the final segment (the page or file name) is dropped. An
         // empty array also gives zero iterations, because Length - 1 is -1.
-        for (int i = 0; i < arr.Length - 1; i++)
+        for (int i = 0; i < pieces.Length - 1; i++)
         {
             // Empty pieces, such as those between the two slashes of a scheme, are appended as
             // well, which is what rebuilds "//".
-            var v = arr[i];
+            var piece = pieces[i];
             // Every kept piece gets a '/' after it, so a non-empty result always ends with '/'.
             // That lets callers append the version folder directly.
-            url = url + v + "/";
+            url = url + piece + "/";
         }
 
         // The result has no trailing file name. Callers must not add a separator before
