@@ -26,9 +26,9 @@ public class BonusHistoryHolder
 
     public BonusHistory GetHistory(string name)
     {
-        BonusHistory bonushistory;
-        histories.TryGetValue(name, out bonushistory);
-        return bonushistory;
+        BonusHistory history;
+        histories.TryGetValue(name, out history);
+        return history;
     }
 
     /// <summary>
