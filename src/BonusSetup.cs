@@ -114,17 +114,17 @@ public static class BonusSetup {
 
                 // Day numbers are whole days since 1970; for example 1.5 days of milliseconds
                 // truncates to day 1. lastUsed is kept in UTC, so both days use the UTC epoch.
-                int lastUsed = (int)(
+                int lastUsedDay = (int)(
                     (bonusHistory.lastUsed - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
-                int serverTime = (int)(
+                int today = (int)(
                     (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 // Already claimed today, so nothing is offered.
-                if (lastUsed == serverTime)
+                if (lastUsedDay == today)
                     return false;
 
                 // A gap of more than one day restarts the stored chain before reporting the
                 // bonus as available.
-                if (serverTime - lastUsed > 1) {
+                if (today - lastUsedDay > 1) {
                     UpdateBonusData(bonus, historyHolder);
                     return true;
                 }
@@ -163,13 +163,13 @@ public static class BonusSetup {
                     break;
                 }
 
-                int lastUsed = (int)(
+                int lastUsedDay = (int)(
                     (bonusHistory.lastUsed - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
-                int serverTime = (int)(
+                int today = (int)(
                     (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds / 86400000);
                 // Consecutive day: chainedUse wraps from days back to 1, so with days = 7 the
                 // eighth day in a row is day 1 again.
-                if (serverTime - lastUsed == 1) {
+                if (today - lastUsedDay == 1) {
                     bonusHistory.lastUsed = DateTime.UtcNow;
                     if (bonusHistory.chainedUse == ((ChainedBonus)bonus).days)
                         bonusHistory.chainedUse = 1;
@@ -180,13 +180,13 @@ public static class BonusSetup {
 
                 // After a gap of more than one day the chain starts over; the same-day update
                 // after Process then counts today's use.
-                if (serverTime - lastUsed > 1) {
+                if (today - lastUsedDay > 1) {
                     bonusHistory.lastUsed = DateTime.UtcNow;
                     bonusHistory.chainedUse = 0;
                     break;
                 }
 
-                if (serverTime == lastUsed) {
+                if (today == lastUsedDay) {
                     bonusHistory.chainedUse += 1;
                     break;
                 }
