@@ -52,5 +52,5 @@ public interface PlayerWealth
     /// Unlike Consume, this returns no result and takes the change time explicitly, so callers
     /// cannot learn from it whether the amount was applied.
     /// </summary>
-    void AddLocally(WealthType key, int amount, TransactionType txType, DateTime when);
+    void AddLocally(WealthType resourceType, int amount, TransactionType txType, DateTime when);
 }
