@@ -59,7 +59,7 @@ public class IngamePopup : MonoBehaviour
 
 	internal List<UITexture> textures = new List<UITexture>();
 
-	public virtual float ShowHidePositionClose => 100f;
+	public virtual float ShowHidePositionClose => ShowHidePosition;
 
 	protected void Update()
 	{
@@ -259,7 +259,7 @@ public class IngamePopup : MonoBehaviour
 		{
 			// Example: the top shown popup's panel is at 500, so the offset is 790. With no shown
 			// popup it is 500 + 290.
-			depthIndex = GetLastDepth() + 290;
+			depthIndex = GetLastDepth() + PopupDepthOffset;
 		}
 		UICamera.selectedObject = null;
 		if (!(AutoFocusButton == null))
@@ -274,7 +274,7 @@ public class IngamePopup : MonoBehaviour
 		{
 			panel.alpha = 0f;
 			// Every panel fades in from alpha 0 to 1 over 0.3 s.
-			TweenAlpha tweenAlpha = TweenAlpha.Begin(panel.gameObject, 0.3f, GetStartAlpha(panel));
+			TweenAlpha tweenAlpha = TweenAlpha.Begin(panel.gameObject, ShowHideTime, GetStartAlpha(panel));
 			tweenAlpha.from = 0f;
 		}
 		// Adds to each panel's current depth. A second call with a non-zero index raises the
@@ -286,10 +286,10 @@ public class IngamePopup : MonoBehaviour
 	{
 		// Clicks stay blocked until the slide-in finishes.
 		DisableButtons();
-		base.transform.localPosition = new Vector3(0f, -100f, -70f);
-		TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), 0.3f, new Vector3(0f, 0f, -70f));
-		tweenPosition.method = UITweener.Method.EaseOut;
-		tweenPosition.from = new Vector3(0f, -100f, -70f);
+		base.transform.localPosition = new Vector3(0f, -ShowHidePosition, -70f);
+		TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), ShowHideTime, new Vector3(0f, 0f, -70f));
+		tweenPosition.method = OpenMethod;
+		tweenPosition.from = new Vector3(0f, -ShowHidePosition, -70f);
 		EventDelegate.Set(tweenPosition.onFinished, delegate
 		{
 			EnableButtons();
@@ -457,16 +457,16 @@ public class IngamePopup : MonoBehaviour
 			popupShown = false;
 			popupInHidingProcess = true;
 			DisableButtons();
-			TweenAlpha.Begin(GetGameObject(), 0.3f, 0f).from = 1f;
+			TweenAlpha.Begin(GetGameObject(), ShowHideTime, 0f).from = 1f;
 			foreach (UIPanel panel in panels)
 			{
-				TweenAlpha.Begin(panel.gameObject, 0.3f, 0f);
+				TweenAlpha.Begin(panel.gameObject, ShowHideTime, 0f);
 			}
 			// The popup rises by ShowHidePositionClose, capped at screenHeight. Example: from y =
 			// 0 it ends at y = 100.
-			TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), 0.3f, new Vector3(base.transform.localPosition.x, Mathf.Min(base.transform.localPosition.y + ShowHidePositionClose, GuiBase.screenHeight), base.transform.localPosition.z));
+			TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), ShowHideTime, new Vector3(base.transform.localPosition.x, Mathf.Min(base.transform.localPosition.y + ShowHidePositionClose, GuiBase.screenHeight), base.transform.localPosition.z));
 			tweenPosition.from = base.transform.localPosition;
-			tweenPosition.method = UITweener.Method.EaseIn;
+			tweenPosition.method = CloseMethod;
 			// Set replaces any earlier finish handler. A repeated call during hiding therefore
 			// runs these steps once, with the latest close flag.
 			EventDelegate.Set(tweenPosition.onFinished, delegate
@@ -556,11 +556,11 @@ public class IngamePopup : MonoBehaviour
 			}
 			if (!ingamePopup.popupShown || ingamePopup.popupInHidingProcess)
 			{
-				return 500;
+				return PopupStartDepth;
 			}
 			return ingamePopup.mainPopupPanel.depth;
 		}
-		return 500;
+		return PopupStartDepth;
 	}
 
 	private static void CloseLast()
