@@ -214,20 +214,18 @@ public class IngamePopup : MonoBehaviour
 		{
 			panels.Add(mainPopupPanel);
 		}
-		UIPanel[] componentsInChildren = base.transform.GetComponentsInChildren<UIPanel>(includeInactive: true);
-		foreach (UIPanel uIPanel in componentsInChildren)
+		foreach (UIPanel panel in base.transform.GetComponentsInChildren<UIPanel>(includeInactive: true))
 		{
-			if (!panels.Contains(uIPanel))
+			if (!panels.Contains(panel))
 			{
-				panels.Add(uIPanel);
+				panels.Add(panel);
 			}
 		}
-		UITexture[] componentsInChildren2 = base.transform.GetComponentsInChildren<UITexture>(includeInactive: true);
-		foreach (UITexture uITexture in componentsInChildren2)
+		foreach (UITexture texture in base.transform.GetComponentsInChildren<UITexture>(includeInactive: true))
 		{
-			if (!textures.Contains(uITexture))
+			if (!textures.Contains(texture))
 			{
-				textures.Add(uITexture);
+				textures.Add(texture);
 			}
 		}
 	}
@@ -324,17 +322,16 @@ public class IngamePopup : MonoBehaviour
 		}
 	}
 
-	public void ApplyDepth(Transform trans1)
+	public void ApplyDepth(Transform root)
 	{
 		// Only panels not yet tracked get the main panel's depth added, so repeated calls don't
 		// offset a panel twice.
-		UIPanel[] componentsInChildren = trans1.GetComponentsInChildren<UIPanel>();
-		foreach (UIPanel uIPanel in componentsInChildren)
+		foreach (UIPanel panel in root.GetComponentsInChildren<UIPanel>())
 		{
-			if (!panels.Contains(uIPanel))
+			if (!panels.Contains(panel))
 			{
-				uIPanel.depth += mainPopupPanel.depth;
-				panels.Add(uIPanel);
+				panel.depth += mainPopupPanel.depth;
+				panels.Add(panel);
 			}
 		}
 	}
@@ -360,71 +357,69 @@ public class IngamePopup : MonoBehaviour
 
 	private void AddUIButtonKeys()
 	{
-		List<GameObject> list = new List<GameObject>();
-		UIButton[] componentsInChildren = base.transform.GetComponentsInChildren<UIButton>();
-		foreach (UIButton uIButton in componentsInChildren)
+		List<GameObject> buttons = new List<GameObject>();
+		foreach (UIButton uiButton in base.transform.GetComponentsInChildren<UIButton>())
 		{
-			if ((!(CloseCross != null) || !(uIButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uIButton.gameObject == CloseButton.gameObject)) && !list.Contains(uIButton.gameObject))
+			if ((!(CloseCross != null) || !(uiButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uiButton.gameObject == CloseButton.gameObject)) && !buttons.Contains(uiButton.gameObject))
 			{
-				list.Add(uIButton.gameObject);
+				buttons.Add(uiButton.gameObject);
 			}
 		}
-		UIImageButton[] componentsInChildren2 = base.transform.GetComponentsInChildren<UIImageButton>();
-		foreach (UIImageButton uIImageButton in componentsInChildren2)
+		foreach (UIImageButton imageButton in base.transform.GetComponentsInChildren<UIImageButton>())
 		{
-			if ((!(CloseCross != null) || !(uIImageButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uIImageButton.gameObject == CloseButton.gameObject)) && !list.Contains(uIImageButton.gameObject))
+			if ((!(CloseCross != null) || !(imageButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(imageButton.gameObject == CloseButton.gameObject)) && !buttons.Contains(imageButton.gameObject))
 			{
-				list.Add(uIImageButton.gameObject);
+				buttons.Add(imageButton.gameObject);
 			}
 		}
 		if (CloseButton != null)
 		{
-			list.Add(CloseButton.gameObject);
+			buttons.Add(CloseButton.gameObject);
 		}
 		if (CloseCross != null)
 		{
-			list.Add(CloseCross.gameObject);
+			buttons.Add(CloseCross.gameObject);
 		}
-		GameObject gameObject = null;
-		foreach (GameObject item in list)
+		GameObject previous = null;
+		foreach (GameObject item in buttons)
 		{
 			Debug.Log(item.name);
-			UIButtonKeys uIButtonKeys = item.GetComponent<UIButtonKeys>();
+			UIButtonKeys keys = item.GetComponent<UIButtonKeys>();
 			if (item.GetComponent<UIButtonKeys>() == null)
 			{
-				uIButtonKeys = item.AddComponent<UIButtonKeys>();
+				keys = item.AddComponent<UIButtonKeys>();
 			}
-			if (gameObject != null)
+			if (previous != null)
 			{
-				UIButtonKeys component = gameObject.GetComponent<UIButtonKeys>();
-				if (uIButtonKeys.selectOnRight == null && uIButtonKeys.selectOnDown == null)
+				UIButtonKeys previousKeys = previous.GetComponent<UIButtonKeys>();
+				if (keys.selectOnRight == null && keys.selectOnDown == null)
 				{
-					uIButtonKeys.selectOnRight = component;
-					uIButtonKeys.selectOnDown = component;
+					keys.selectOnRight = previousKeys;
+					keys.selectOnDown = previousKeys;
 				}
-				if (component.selectOnLeft == null && component.selectOnUp == null)
+				if (previousKeys.selectOnLeft == null && previousKeys.selectOnUp == null)
 				{
-					component.selectOnLeft = item.GetComponent<UIButtonKeys>();
-					component.selectOnUp = item.GetComponent<UIButtonKeys>();
+					previousKeys.selectOnLeft = item.GetComponent<UIButtonKeys>();
+					previousKeys.selectOnUp = item.GetComponent<UIButtonKeys>();
 				}
 			}
-			gameObject = item;
+			previous = item;
 		}
-		foreach (GameObject item2 in list)
+		foreach (GameObject button in buttons)
 		{
-			if (item2.collider.enabled)
+			if (button.collider.enabled)
 			{
-				Debug.Log("Activew: " + item2.name);
-				item2.GetComponent<UIButtonKeys>().startsSelected = true;
-				item2.GetComponent<UIButtonKeys>().enabled = false;
-				item2.GetComponent<UIButtonKeys>().enabled = true;
+				Debug.Log("Activew: " + button.name);
+				button.GetComponent<UIButtonKeys>().startsSelected = true;
+				button.GetComponent<UIButtonKeys>().enabled = false;
+				button.GetComponent<UIButtonKeys>().enabled = true;
 				if (!NGUITools.GetActive(UICamera.selectedObject))
 				{
-					UICamera.selectedObject = item2;
+					UICamera.selectedObject = button;
 				}
 				else
 				{
-					UICamera.Notify(item2, "OnHover", true);
+					UICamera.Notify(button, "OnHover", true);
 				}
 				break;
 			}
@@ -546,19 +541,19 @@ public class IngamePopup : MonoBehaviour
 		{
 			// Takes the last popup that is shown and not hiding. A popup can be counted as shown
 			// while hiding, so the check below is still needed.
-			IngamePopup ingamePopup = popups[popups.Count - 1];
+			IngamePopup topPopup = popups[popups.Count - 1];
 			foreach (IngamePopup popup in popups)
 			{
 				if (popup.popupShown && !popup.popupInHidingProcess)
 				{
-					ingamePopup = popup;
+					topPopup = popup;
 				}
 			}
-			if (!ingamePopup.popupShown || ingamePopup.popupInHidingProcess)
+			if (!topPopup.popupShown || topPopup.popupInHidingProcess)
 			{
 				return PopupStartDepth;
 			}
-			return ingamePopup.mainPopupPanel.depth;
+			return topPopup.mainPopupPanel.depth;
 		}
 		return PopupStartDepth;
 	}
@@ -607,15 +602,15 @@ public class IngamePopup : MonoBehaviour
 		{
 			return 0;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (IngamePopup popup in popups)
 		{
 			if (popup.popupShown)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static IngamePopup GetLastVisiblePopup()
