@@ -78,16 +78,15 @@ public class GameGui : MonoBehaviour, IntegrationCallback
 			// The board fits a layout 9 units wide and 13.25 units high. With orthographic size 5
 			// at 16:9, the height is 10 and the width is 17.78. Height gives 10/13.25 = 0.755 and
 			// width gives 17.78/9 = 1.98, so the smaller factor, 0.755, is used.
-			float screenRatio = (float)Screen.width/(float)Screen.height;
+			float screenRatio = (float)Screen.width/Screen.height;
 			
-			float orthogonalSize = Camera.main.orthographicSize * 2;
-			float worldWidth = orthogonalSize * screenRatio;
+			float worldHeight = Camera.main.orthographicSize * 2;
+			float worldWidth = worldHeight * screenRatio;
 			
-			float minRequiredWidth = orthogonalSize / 13.25f; //13.25 - is the height specified on prefab
-			float minRequiredHeight = worldWidth / 9; // 9 - width
+			float heightScale = worldHeight / 13.25f; //13.25 - is the height specified on prefab
+			float widthScale = worldWidth / 9; // 9 - width
 			
-            float minScale = System.Math.Min(minRequiredHeight, minRequiredWidth);
-			boardScale = minScale;
+			boardScale = System.Math.Min(widthScale, heightScale);
 			
 			The.gameLogic.Board.localScale = Vector3.one * boardScale;
 		}
