@@ -62,69 +62,69 @@ public class LanguageSelectorSmall : MonoBehaviour
 
 	private void AlignFirstButtons()
 	{
-		int num = 0;
+		int index = 0;
 		foreach (Transform firstButton in firstButtonList)
 		{
 			if (firstButton != null && firstButton.gameObject.activeSelf)
 			{
 				// Active buttons stack downward 110 apart, and inactive ones leave no gap.
 				// Example: the third active button sits at y = -220.
-				firstButton.localPosition = new Vector3(0f, -110 * num, 0f);
-				num++;
+				firstButton.localPosition = new Vector3(0f, -110 * index, 0f);
+				index++;
 			}
 		}
 	}
 
 	private void AlignSecondButtons()
 	{
-		List<Transform> list = new List<Transform>();
+		List<Transform> activeButtons = new List<Transform>();
 		foreach (Transform secondButton in secondButtonList)
 		{
 			if (secondButton != null && secondButton.gameObject.activeSelf)
 			{
-				list.Add(secondButton);
+				activeButtons.Add(secondButton);
 			}
 		}
 		if (alignHorizontal)
 		{
-			AlignHorizontal(list);
+			AlignHorizontal(activeButtons);
 		}
 		else
 		{
-			AlignRadial(list);
+			AlignRadial(activeButtons);
 		}
 	}
 
-	private void AlignRadial(List<Transform> list)
+	private void AlignRadial(List<Transform> buttons)
 	{
-		int num = 0;
-		foreach (Transform item in list)
+		int index = 0;
+		foreach (Transform button in buttons)
 		{
-			float num2 = 180f / (float)secondRadialSize;
-			float num3 = (float)(secondRadialStart * 3.141592653589793) / 180f;
+			float spreadsPerHalfTurn = 180f / secondRadialSize;
+			float startAngle = (float)(secondRadialStart * System.Math.PI) / 180f;
 			// Buttons are spread evenly over secondRadialSize degrees, starting at
 			// secondRadialStart and measured from +y toward +x. Example: three buttons, size 90,
 			// start 0 give angles 0°, 45° and 90°. The positions are then (0, 205), (145, 145) and
 			// (205, 0).
-			float angle = (float)num / (float)Mathf.Max(list.Count - 1, 1) * (3.14159274f / num2) + num3;
-			float x = (float)secondButtonSizeX * Mathf.Sin(angle);
-			float y = (float)secondButtonSizeY * Mathf.Cos(angle);
-			item.localPosition = new Vector3(x, y, 0f);
-			num++;
+			float angle = (float)index / Mathf.Max(buttons.Count - 1, 1) * (Mathf.PI / spreadsPerHalfTurn) + startAngle;
+			float x = secondButtonSizeX * Mathf.Sin(angle);
+			float y = secondButtonSizeY * Mathf.Cos(angle);
+			button.localPosition = new Vector3(x, y, 0f);
+			index++;
 		}
 	}
 
-	private void AlignHorizontal(List<Transform> list)
+	private void AlignHorizontal(List<Transform> buttons)
 	{
-		int num = 0;
-		foreach (Transform item in list)
+		int index = 0;
+		foreach (Transform button in buttons)
 		{
 			// Each step advances both x and y, so the row is diagonal unless one of the sizes is
 			// 0.
-			float x = (float)secondButtonSizeX * num;
-			float y = (float)secondButtonSizeY * num;
-			item.localPosition = new Vector3(x, y, 0f);
-			num++;
+			float x = (float)secondButtonSizeX * index;
+			float y = (float)secondButtonSizeY * index;
+			button.localPosition = new Vector3(x, y, 0f);
+			index++;
 		}
 	}
 
@@ -201,10 +201,10 @@ public class LanguageSelectorSmall : MonoBehaviour
 		});
 		if (optionsPanel != null)
 		{
-			UIPanel component = optionsPanel.GetComponent<UIPanel>();
-			if (component != null)
+			UIPanel panel = optionsPanel.GetComponent<UIPanel>();
+			if (panel != null)
 			{
-				component.alpha = 0f;
+				panel.alpha = 0f;
 			}
 		}
 		if (backgroundFade != null)
@@ -285,8 +285,8 @@ public class LanguageSelectorSmall : MonoBehaviour
 			}
 			if (optionsPanel != null)
 			{
-				TweenScale tweenScale2 = TweenScale.Begin(optionsPanel, 0.2f, Vector3.one * 0.5f);
-				tweenScale2.method = UITweener.Method.EaseIn;
+				TweenScale tweenScale = TweenScale.Begin(optionsPanel, 0.2f, Vector3.one * 0.5f);
+				tweenScale.method = UITweener.Method.EaseIn;
 				TweenAlpha.Begin(optionsPanel, 0.2f, 0f);
 			}
 			optionPanelShown = false;
@@ -347,10 +347,10 @@ public class LanguageSelectorSmall : MonoBehaviour
 		RealignButtons();
 	}
 
-	public void SetPosition(GameObject panel, Vector2 vector2)
+	public void SetPosition(GameObject panel, Vector2 offset)
 	{
-		UIAnchor component = GetComponent<UIAnchor>();
-		component.container = panel;
-		component.pixelOffset = vector2;
+		UIAnchor anchor = GetComponent<UIAnchor>();
+		anchor.container = panel;
+		anchor.pixelOffset = offset;
 	}
 }
