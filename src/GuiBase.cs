@@ -103,16 +103,16 @@ public class GuiBase
     /// </summary>
     public static void CheckOrAddUIRoot()
     {
-        List<UIRoot> UIRoots = new List<UIRoot>();
+        List<UIRoot> roots = new List<UIRoot>();
         foreach (UIRoot item in UnityEngine.Object.FindObjectsOfType(typeof(UIRoot)))
         {
-            UIRoots.Add(item);
+            roots.Add(item);
         }
 
-        if (UIRoots.Count == 0)
+        if (roots.Count == 0)
         {
-            Transform UIRoot = NGUITools.AddChild(null, Resources.Load("ui/UIRoot") as GameObject).transform;
-            UIRoot.name = "!UIRoot";
+            Transform root = NGUITools.AddChild(null, Resources.Load("ui/UIRoot") as GameObject).transform;
+            root.name = "!UIRoot";
         }
     }
 
@@ -181,8 +181,7 @@ public class GuiBase
 
         // Takes the smaller ratio so the target layout fits both ways: a 1920x1080 screen against
         // a 1280x800 target gives min(1.5, 1.35) = 1.35.
-        float k = System.Math.Min(screenWidth / (float)targetWidth, screenHeight / (float)targetHeight);
-        resizeKoef = k;
+        resizeKoef = System.Math.Min(screenWidth / targetWidth, screenHeight / targetHeight);
     }
 
 
@@ -503,12 +502,12 @@ public class GuiBase
         return true;
     }
 
-    public static void ShowMissionStartPopup(string getShortTargetText, Action startGame)
+    public static void ShowMissionStartPopup(string targetText, Action startGame)
     {
         IngamePopup popup = PrefabLibrary.GetPopup(typeof(MissionPopup));
 
         MissionPopup script = NGUITools.AddChild(UIRoot2D.gameObject, popup.gameObject).GetComponent<MissionPopup>();
-        script.SetText(getShortTargetText);
+        script.SetText(targetText);
         script.onClose = startGame;
         script.StartAnimation();
     }
@@ -529,10 +528,10 @@ public class GuiBase
         Debug.Log("Calling confirm popup with text:" + headerText);
         IngamePopup popup = PrefabLibrary.GetPopup(typeof(ConfirmPopup));
 
-        var testMessagePopup = NGUITools.AddChild(UIRoot2D.gameObject, popup.gameObject).GetComponent<ConfirmPopup>();
-        testMessagePopup.onClose = onClose;
-        testMessagePopup.Init(headerText, buttonText, confirmAction);
-        testMessagePopup.StartAnimation();
+        var confirmPopup = NGUITools.AddChild(UIRoot2D.gameObject, popup.gameObject).GetComponent<ConfirmPopup>();
+        confirmPopup.onClose = onClose;
+        confirmPopup.Init(headerText, buttonText, confirmAction);
+        confirmPopup.StartAnimation();
     }
     public static void RatePopup(string headerText, string yesText, string noText, string rejectText, Action confirmAction, Action noAction, Action onClose = null)
     {
@@ -541,9 +540,9 @@ public class GuiBase
         if (popup != null)
 
         {
-            var testMessagePopup = NGUITools.AddChild(UIRoot2D.gameObject, popup.gameObject).GetComponent<RateGamePopup>();
-            testMessagePopup.Init(headerText, yesText, noText, rejectText, confirmAction, noAction, onClose);
-            testMessagePopup.StartAnimation();
+            var ratePopup = NGUITools.AddChild(UIRoot2D.gameObject, popup.gameObject).GetComponent<RateGamePopup>();
+            ratePopup.Init(headerText, yesText, noText, rejectText, confirmAction, noAction, onClose);
+            ratePopup.StartAnimation();
         }
         else
         {
