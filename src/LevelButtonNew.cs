@@ -180,7 +180,7 @@ public class LevelButtonNew : MonoBehaviour
 				UIScrollView scrollView = WorldMap.GetInstance().draggablePanel;
 				if (scrollView != null)
 				{
-					UIDragScrollView ds = (UIDragScrollView)gameObject.AddComponent<UIDragScrollView>();
+					UIDragScrollView ds = gameObject.AddComponent<UIDragScrollView>();
 					ds.scrollView = scrollView;
 				}
 			}
@@ -331,7 +331,7 @@ public class LevelButtonNew : MonoBehaviour
 					currentDots.Add(child);
 				}
 
-				LevelButtonNew prevButton = GetPrevLevelButtonIndex();
+				LevelButtonNew prevButton = GetPrevLevelButton();
 				if (prevButton != null)
 				{
 					Vector3 pos1 = prevButton.transform.position;
@@ -346,7 +346,7 @@ public class LevelButtonNew : MonoBehaviour
 						int expectedDots = Math.Min(20, Math.Max(2, (int)Math.Ceiling(distance / minDist) - 2));
 						while (currentDots.Count < expectedDots)
 						{
-							GameObject dot = (GameObject)NGUITools.AddChild(dots.gameObject, CampaignMap.instance.dotPrefab);
+							GameObject dot = NGUITools.AddChild(dots.gameObject, CampaignMap.instance.dotPrefab);
 							NGUITools.SetActive(dot, true);
 							currentDots.Add(dot.transform);
 						}
@@ -366,7 +366,7 @@ public class LevelButtonNew : MonoBehaviour
 					{
 						// The endpoints are excluded, so dots never overlap either button. With 3
 						// dots, t is 0.25, 0.5 and 0.75.
-						float t = (float)(dotCount + 1) / (float)(totalDotCount + 1);
+						float t = (float)(dotCount + 1) / (totalDotCount + 1);
 						Vector3 newPos = Vector3.Lerp(pos1, pos2, t);
 						currentDots[dotCount].position = newPos;
 					}
@@ -407,19 +407,19 @@ public class LevelButtonNew : MonoBehaviour
 	/// For sub-level 0, the predecessor is the previous level's highest sub-level. The value 99
 	/// makes the closest-index search pick the largest one up to 99.
 	/// </summary>
-	LevelButtonNew GetPrevLevelButtonIndex()
+	LevelButtonNew GetPrevLevelButton()
 	{
 		if (subLevelIndex > 0)
 		{
-			return GetLevelButtonIndex(new CampaignLevelIndex(campaign, levelIndex), subLevelIndex - 1);
+			return FindLevelButton(new CampaignLevelIndex(campaign, levelIndex), subLevelIndex - 1);
 		}
 		else
 		{
-			return GetLevelButtonIndex(new CampaignLevelIndex(campaign, levelIndex - 1), 99);
+			return FindLevelButton(new CampaignLevelIndex(campaign, levelIndex - 1), 99);
 		}
 	}
 
-	static LevelButtonNew GetLevelButtonIndex(CampaignLevelIndex campaignLevelIndex, int subIndex = 0)
+	static LevelButtonNew FindLevelButton(CampaignLevelIndex campaignLevelIndex, int subIndex = 0)
 	{
 		if (WorldMap.GetInstance() != null)
 		{
@@ -513,9 +513,9 @@ public class LevelButtonNew : MonoBehaviour
 		transform.GetComponent<Collider>().enabled = false;
 	}
 
-	private void SetSprite(LevelSprite levelMapDone)
+	private void SetSprite(LevelSprite levelSprite)
 	{
-		switch (levelMapDone)
+		switch (levelSprite)
 		{
 			case LevelSprite.LevelMapDone:
 				NGUITools.SetActive(icon.gameObject, true);
@@ -568,7 +568,6 @@ public class LevelButtonNew : MonoBehaviour
 
 		float xCenter = 0.5f + buttonOffset.x / (currentWidth / resizeKoef - manualWidth);
 		float yCenter = 0.5f - buttonOffset.y / (currentHeight / resizeKoef - manualHeight);
-		Vector2 offset = new Vector2(xCenter, yCenter);
-		return offset;
+		return new Vector2(xCenter, yCenter);
 	}
 }
