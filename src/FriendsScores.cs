@@ -108,8 +108,8 @@ public class FriendsScores : MonoBehaviour {
 		
 		foreach (FriendInfo friend in friendsOnPanel)
 		{
-			FriendScore go = friendsAddedOnPanel[friend.uid];
-			go.transform.localPosition = new Vector3(-67, -i * 130,0);
+			FriendScore row = friendsAddedOnPanel[friend.uid];
+			row.transform.localPosition = new Vector3(-67, -i * 130,0);
 			i++;
 		}
 		

@@ -146,8 +146,8 @@ public class SendMassGiftPopup : IngamePopup
 
         int index = UnityEngine.Random.Range(0, availableRandomFriends.Count);
         // Copies the values into a list because the pool can only be indexed this way.
-        var randomFriendKey = new List<FriendInfo>(availableRandomFriends.Values);
-        FriendInfo randomFriend = randomFriendKey[index];
+        var poolFriends = new List<FriendInfo>(availableRandomFriends.Values);
+        FriendInfo randomFriend = poolFriends[index];
 
         availableRandomFriends.Remove(randomFriend.uid);
 
@@ -264,12 +264,12 @@ public class SendMassGiftPopup : IngamePopup
         }
     }
 
-    private void AddFriendButton(int x)
+    private void AddFriendButton(int slot)
     {
         var friendObject = NGUITools.AddChild(existingFriendsPanel, extistingFriendButtonPrefab.gameObject);
         FriendButton friend = friendObject.GetComponent<FriendButton>();
 
-        SetPosition(friend, x);
+        SetPosition(friend, slot);
 
         friend.CheckboxCallback(CheckboxCallback);
 
@@ -284,12 +284,12 @@ public class SendMassGiftPopup : IngamePopup
         friendButtonsList.Add(friend);
     }
 
-    private void SetPosition(FriendButton friend, int x)
+    private void SetPosition(FriendButton friend, int slot)
     {
-        // Slot x goes to column x % 3 and row x / 3. Slot 4 lands at x = -144 + 144 = 0 and y = 90
+        // A slot goes to column slot % 3 and row slot / 3. Slot 4 lands at x = -144 + 144 = 0 and y = 90
         // - 190 = -100.
-        friend.transform.localPosition = new Vector3(paddingX + (x % 3) * spacing, paddingY - (x / 3) * spacingY, -1);
-        friend.slotNumber = x;
+        friend.transform.localPosition = new Vector3(paddingX + (slot % 3) * spacing, paddingY - (slot / 3) * spacingY, -1);
+        friend.slotNumber = slot;
     }
 
     public void SetFriends()

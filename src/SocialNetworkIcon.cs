@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class SocialNetworkIcon : MonoBehaviour
 {
-    private UISprite uISprite;
+    private UISprite sprite;
 
     private void Awake()
     {
-        uISprite = GetComponent<UISprite>();
+        sprite = GetComponent<UISprite>();
         UpdateIcon();
     }
 
@@ -16,20 +16,20 @@ public class SocialNetworkIcon : MonoBehaviour
     /// </summary>
     private void UpdateIcon()
     {
-        string cutUrl = string.Empty;
+        string iconName = string.Empty;
         if (IntegrationService.IntegrationServiceExists())
         {
-            cutUrl = The.IntegrationService.GetPartnerShareIcon();
+            iconName = The.IntegrationService.GetPartnerShareIcon();
         }
 
         // An empty icon name, or no integration service, hides the icon.
-        if (cutUrl != string.Empty)
+        if (iconName != string.Empty)
         {
-            SdUtils.SetSpriteName(uISprite.transform, cutUrl);
+            SdUtils.SetSpriteName(sprite.transform, iconName);
         }
         else
         {
-            NGUITools.SetActive(uISprite.gameObject, false);
+            NGUITools.SetActive(sprite.gameObject, false);
         }
     }
 

@@ -472,7 +472,7 @@ public class WorldMap : IngamePopup
 		CampaignLevelIndex friendLastKnownPosition = GetFriendLastKnownPosition(friendInfo);
 		SetFriendLastKnownPosition(friendInfo, levelIndex);
 		
-		LevelButtonNew parentLevelButton = GetLevelButton(friendLastKnownPosition);
+		LevelButtonNew prevLevelButton = GetLevelButton(friendLastKnownPosition);
 		LevelButtonNew levelButton = GetLevelButton(levelIndex);
 
 		FriendButton prefab = MapFriendPrefab;
@@ -485,11 +485,11 @@ public class WorldMap : IngamePopup
 		if (levelButton != null)
 		{
 			// Remove friend avatar from prev button
-			if (parentLevelButton != null && parentLevelButton != levelButton)
+			if (prevLevelButton != null && prevLevelButton != levelButton)
 			{
 				// The true flag is passed for the previous button and false for the new one; this
 				// is taken as removing the avatar and then adding it.
-				parentLevelButton.AddFriend(prefab, friendInfo, true, me);
+				prevLevelButton.AddFriend(prefab, friendInfo, true, me);
 				levelButton.AddFriend(prefab, friendInfo, false, me);
 			} 
 			else
