@@ -159,8 +159,8 @@ public class ResourcesListenerSmall : IResourcesListener
             }
             else
             {
-                TweenLabelText component = TweenLabelText.Begin(labelSmall.gameObject, 0.5f, newValue);
-                component.format = Format;
+                TweenLabelText tween = TweenLabelText.Begin(labelSmall.gameObject, 0.5f, newValue);
+                tween.format = Format;
             }
         }
         else
@@ -305,8 +305,8 @@ public class ResourcesListenerSmall : IResourcesListener
             if (resOrb != null || icon != null)
             {
                 transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-                TweenScale component = TweenScale.Begin(gameObject, 1, Vector3.one);
-                component.method = UITweener.Method.BounceIn;
+                TweenScale scaleTween = TweenScale.Begin(gameObject, 1, Vector3.one);
+                scaleTween.method = UITweener.Method.BounceIn;
 
                 if (resOrb != null)
                 {

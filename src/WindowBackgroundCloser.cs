@@ -39,14 +39,14 @@ internal class WindowBackgroundCloser : MonoBehaviour
 	{
 		base.transform.localScale = Vector3.one;
 		base.transform.localPosition = new Vector3(0f, 0f, 1f);
-		UIWidget component = base.transform.GetComponent<UIWidget>();
-		if (component != null)
+		UIWidget widget = base.transform.GetComponent<UIWidget>();
+		if (widget != null)
 		{
-			component.autoResizeBoxCollider = true;
+			widget.autoResizeBoxCollider = true;
 			// Three screens' worth divided by resizeKoef, so 1080 pixels at 1.5 gives 2160 and the
 			// backdrop overfills the view.
-			component.width = (int)((float)Screen.width * 3f / GuiBase.resizeKoef);
-			component.height = (int)((float)Screen.height * 3f / GuiBase.resizeKoef);
+			widget.width = (int)(Screen.width * 3f / GuiBase.resizeKoef);
+			widget.height = (int)(Screen.height * 3f / GuiBase.resizeKoef);
 		}
 		NGUITools.UpdateWidgetCollider(this.boxCollider);
 	}
