@@ -88,12 +88,12 @@ public class LoginButtons : MonoBehaviour
 		EventDelegate.Set(googleLoginButton.onClick, LoginWithGoogle);
 		// The static delegate outlives instances. OnDestroy must remove this handler, or later
 		// broadcasts would reach destroyed objects.
-		onChangeLoginState = (OnChangeLoginState)Delegate.Combine(onChangeLoginState, new OnChangeLoginState(SyncLoginButtons));
+		onChangeLoginState += SyncLoginButtons;
 	}
 
 	private void OnDestroy()
 	{
-		onChangeLoginState = (OnChangeLoginState)Delegate.Remove(onChangeLoginState, new OnChangeLoginState(SyncLoginButtons));
+		onChangeLoginState -= SyncLoginButtons;
 	}
 
 	/// <summary>

@@ -26,17 +26,17 @@ public class TextureByLanguage : MonoBehaviour
 	{
 		// Subscribed in Awake and removed in OnDestroy, so language changes still arrive while
 		// this is disabled.
-		GuiBase.onLanguageChange += new GuiBase.OnLanguageChange(this.UpdateLanguage);
+		GuiBase.onLanguageChange += this.UpdateLanguage;
 	}
 
 	private void OnDestroy()
 	{
-		GuiBase.onLanguageChange -= new GuiBase.OnLanguageChange(this.UpdateLanguage);
+		GuiBase.onLanguageChange -= this.UpdateLanguage;
 	}
 
 	public void UpdateLanguage()
 	{
-		this.UpdateLanguage((UITexture)null);
+		this.UpdateLanguage(null);
 	}
 
 	/// <summary>

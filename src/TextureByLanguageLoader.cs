@@ -12,12 +12,12 @@ public class TextureByLanguageLoader : MonoBehaviour
 	{
 		this.texture = base.gameObject.GetComponent<UITexture>();
 		this.UpdateLanguage();
-		GuiBase.onLanguageChange += new GuiBase.OnLanguageChange(this.UpdateLanguage);
+		GuiBase.onLanguageChange += this.UpdateLanguage;
 	}
 
 	private void OnDestroy()
 	{
-		GuiBase.onLanguageChange -= new GuiBase.OnLanguageChange(this.UpdateLanguage);
+		GuiBase.onLanguageChange -= this.UpdateLanguage;
 	}
 
 	private void OnEnable()

@@ -26,7 +26,7 @@ internal class WindowBackgroundCloser : MonoBehaviour
 		this.SetSize();
 		if (this.closeOnClick)
 		{
-			UIEventListener.Get(base.gameObject).onClick = new UIEventListener.VoidDelegate(this.Close);
+			UIEventListener.Get(base.gameObject).onClick = this.Close;
 		}
 	}
 
