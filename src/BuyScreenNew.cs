@@ -118,14 +118,14 @@ public class BuyScreenNew : IngamePopup {
                     {
                         var allButtons = button.GetComponents<UIButton>();
 
-                        foreach (var button2 in allButtons)
+                        foreach (var uiButton in allButtons)
                         {
                             // Buttons whose tween target is named "ButtonLabel" get no hover
                             // animation.
-                            if (button2.tweenTarget != null && button2.tweenTarget.name != "ButtonLabel")
+                            if (uiButton.tweenTarget != null && uiButton.tweenTarget.name != "ButtonLabel")
                             {
-                                // Since button2 is a UIButton, the UIButton overload is chosen.
-                                StartCoroutine(HoverAnimation(button2, i));
+                                // Since uiButton is a UIButton, the UIButton overload is chosen.
+                                StartCoroutine(HoverAnimation(uiButton, i));
                             }
                         }
 
@@ -137,12 +137,12 @@ public class BuyScreenNew : IngamePopup {
         }
     }
 
-    IEnumerator HoverAnimation(UIButton button2, int i)
+    IEnumerator HoverAnimation(UIButton button, int i)
     {
         yield break;
     }
 
-    IEnumerator HoverAnimation(UIButtonScale button2, int i)
+    IEnumerator HoverAnimation(UIButtonScale button, int i)
     {
         yield break;
     }

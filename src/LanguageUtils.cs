@@ -68,11 +68,11 @@ public static class LanguageUtils
   /// the hours, minutes and seconds are padded to two digits. Zero parts are dropped, except a bare
   /// 0 seconds.
   /// </summary>
-  public static string ToFullStringTime(float getGameDuration)
+  public static string ToFullStringTime(float duration)
   {
-    int hours = (int) (getGameDuration/60f/60f);
-    int minutes = (int) ((getGameDuration%3600)/60f);
-    int seconds = (int) (getGameDuration%60f);
+    int hours = (int) (duration/60f/60f);
+    int minutes = (int) ((duration%3600)/60f);
+    int seconds = (int) (duration%60f);
 
 
     if (hours > 0)
