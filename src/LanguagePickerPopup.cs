@@ -25,12 +25,12 @@ public class LanguagePickerPopup : IngamePopup {
 		// width is 330 + 3*93 = 609.
 		int total = allowedLanguageList.Count-1;
 		languageButtonList = new List<LanguageButton>();
-		foreach (Language ling in allowedLanguageList) {
+		foreach (Language language in allowedLanguageList) {
 			LanguageButton scriptItem = NGUITools.AddChild(LanguageParentPanel, LangaugeButtonPrefab.gameObject).GetComponent<LanguageButton>();
 			NGUITools.SetActive(scriptItem.gameObject, true);
 			languageButtonList.Add(scriptItem);
 
-			scriptItem.SetLanguage(ling, ChangeLanguage);
+			scriptItem.SetLanguage(language, ChangeLanguage);
 			scriptItem.transform.localPosition = new Vector2(93f*(ii-total/2f), 0);
 
 			ii++;

@@ -126,8 +126,8 @@ public class LevelButtonNew : MonoBehaviour
 				if (friendButton.friendInfo.uid == The.IntegrationService.GetMyInfo().uid)
 					animationTime = 3.5f;
 				float yPos = (k / 4) * yStep;
-				int filledK = k % 4;
-				Vector2 pos = new Vector2(step * filledK - offset, 96f + yPos);
+				int column = k % 4;
+				Vector2 pos = new Vector2(step * column - offset, 96f + yPos);
 				if (instant)
 				{
 					if (friendButton.friendInfo.uid == instantUid || instantUid == string.Empty)
