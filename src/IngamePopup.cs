@@ -59,7 +59,7 @@ public class IngamePopup : MonoBehaviour
 
 	internal List<UITexture> textures = new List<UITexture>();
 
-	public virtual float ShowHidePositionClose => 100f;
+	public virtual float ShowHidePositionClose => ShowHidePosition;
 
 	protected void Update()
 	{
@@ -214,20 +214,18 @@ public class IngamePopup : MonoBehaviour
 		{
 			panels.Add(mainPopupPanel);
 		}
-		UIPanel[] componentsInChildren = base.transform.GetComponentsInChildren<UIPanel>(includeInactive: true);
-		foreach (UIPanel uIPanel in componentsInChildren)
+		foreach (UIPanel panel in base.transform.GetComponentsInChildren<UIPanel>(includeInactive: true))
 		{
-			if (!panels.Contains(uIPanel))
+			if (!panels.Contains(panel))
 			{
-				panels.Add(uIPanel);
+				panels.Add(panel);
 			}
 		}
-		UITexture[] componentsInChildren2 = base.transform.GetComponentsInChildren<UITexture>(includeInactive: true);
-		foreach (UITexture uITexture in componentsInChildren2)
+		foreach (UITexture texture in base.transform.GetComponentsInChildren<UITexture>(includeInactive: true))
 		{
-			if (!textures.Contains(uITexture))
+			if (!textures.Contains(texture))
 			{
-				textures.Add(uITexture);
+				textures.Add(texture);
 			}
 		}
 	}
@@ -259,7 +257,7 @@ public class IngamePopup : MonoBehaviour
 		{
 			// Example: the top shown popup's panel is at 500, so the offset is 790. With no shown
 			// popup it is 500 + 290.
-			depthIndex = GetLastDepth() + 290;
+			depthIndex = GetLastDepth() + PopupDepthOffset;
 		}
 		UICamera.selectedObject = null;
 		if (!(AutoFocusButton == null))
@@ -274,7 +272,7 @@ public class IngamePopup : MonoBehaviour
 		{
 			panel.alpha = 0f;
 			// Every panel fades in from alpha 0 to 1 over 0.3 s.
-			TweenAlpha tweenAlpha = TweenAlpha.Begin(panel.gameObject, 0.3f, GetStartAlpha(panel));
+			TweenAlpha tweenAlpha = TweenAlpha.Begin(panel.gameObject, ShowHideTime, GetStartAlpha(panel));
 			tweenAlpha.from = 0f;
 		}
 		// Adds to each panel's current depth. A second call with a non-zero index raises the
@@ -286,10 +284,10 @@ public class IngamePopup : MonoBehaviour
 	{
 		// Clicks stay blocked until the slide-in finishes.
 		DisableButtons();
-		base.transform.localPosition = new Vector3(0f, -100f, -70f);
-		TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), 0.3f, new Vector3(0f, 0f, -70f));
-		tweenPosition.method = UITweener.Method.EaseOut;
-		tweenPosition.from = new Vector3(0f, -100f, -70f);
+		base.transform.localPosition = new Vector3(0f, -ShowHidePosition, -70f);
+		TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), ShowHideTime, new Vector3(0f, 0f, -70f));
+		tweenPosition.method = OpenMethod;
+		tweenPosition.from = new Vector3(0f, -ShowHidePosition, -70f);
 		EventDelegate.Set(tweenPosition.onFinished, delegate
 		{
 			EnableButtons();
@@ -324,17 +322,16 @@ public class IngamePopup : MonoBehaviour
 		}
 	}
 
-	public void ApplyDepth(Transform trans1)
+	public void ApplyDepth(Transform root)
 	{
 		// Only panels not yet tracked get the main panel's depth added, so repeated calls don't
 		// offset a panel twice.
-		UIPanel[] componentsInChildren = trans1.GetComponentsInChildren<UIPanel>();
-		foreach (UIPanel uIPanel in componentsInChildren)
+		foreach (UIPanel panel in root.GetComponentsInChildren<UIPanel>())
 		{
-			if (!panels.Contains(uIPanel))
+			if (!panels.Contains(panel))
 			{
-				uIPanel.depth += mainPopupPanel.depth;
-				panels.Add(uIPanel);
+				panel.depth += mainPopupPanel.depth;
+				panels.Add(panel);
 			}
 		}
 	}
@@ -360,71 +357,69 @@ public class IngamePopup : MonoBehaviour
 
 	private void AddUIButtonKeys()
 	{
-		List<GameObject> list = new List<GameObject>();
-		UIButton[] componentsInChildren = base.transform.GetComponentsInChildren<UIButton>();
-		foreach (UIButton uIButton in componentsInChildren)
+		List<GameObject> buttons = new List<GameObject>();
+		foreach (UIButton uiButton in base.transform.GetComponentsInChildren<UIButton>())
 		{
-			if ((!(CloseCross != null) || !(uIButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uIButton.gameObject == CloseButton.gameObject)) && !list.Contains(uIButton.gameObject))
+			if ((!(CloseCross != null) || !(uiButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uiButton.gameObject == CloseButton.gameObject)) && !buttons.Contains(uiButton.gameObject))
 			{
-				list.Add(uIButton.gameObject);
+				buttons.Add(uiButton.gameObject);
 			}
 		}
-		UIImageButton[] componentsInChildren2 = base.transform.GetComponentsInChildren<UIImageButton>();
-		foreach (UIImageButton uIImageButton in componentsInChildren2)
+		foreach (UIImageButton imageButton in base.transform.GetComponentsInChildren<UIImageButton>())
 		{
-			if ((!(CloseCross != null) || !(uIImageButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(uIImageButton.gameObject == CloseButton.gameObject)) && !list.Contains(uIImageButton.gameObject))
+			if ((!(CloseCross != null) || !(imageButton.gameObject == CloseCross.gameObject)) && (!(CloseButton != null) || !(imageButton.gameObject == CloseButton.gameObject)) && !buttons.Contains(imageButton.gameObject))
 			{
-				list.Add(uIImageButton.gameObject);
+				buttons.Add(imageButton.gameObject);
 			}
 		}
 		if (CloseButton != null)
 		{
-			list.Add(CloseButton.gameObject);
+			buttons.Add(CloseButton.gameObject);
 		}
 		if (CloseCross != null)
 		{
-			list.Add(CloseCross.gameObject);
+			buttons.Add(CloseCross.gameObject);
 		}
-		GameObject gameObject = null;
-		foreach (GameObject item in list)
+		GameObject previous = null;
+		foreach (GameObject item in buttons)
 		{
 			Debug.Log(item.name);
-			UIButtonKeys uIButtonKeys = item.GetComponent<UIButtonKeys>();
+			UIButtonKeys keys = item.GetComponent<UIButtonKeys>();
 			if (item.GetComponent<UIButtonKeys>() == null)
 			{
-				uIButtonKeys = item.AddComponent<UIButtonKeys>();
+				keys = item.AddComponent<UIButtonKeys>();
 			}
-			if (gameObject != null)
+			if (previous != null)
 			{
-				UIButtonKeys component = gameObject.GetComponent<UIButtonKeys>();
-				if (uIButtonKeys.selectOnRight == null && uIButtonKeys.selectOnDown == null)
+				UIButtonKeys previousKeys = previous.GetComponent<UIButtonKeys>();
+				if (keys.selectOnRight == null && keys.selectOnDown == null)
 				{
-					uIButtonKeys.selectOnRight = component;
-					uIButtonKeys.selectOnDown = component;
+					keys.selectOnRight = previousKeys;
+					keys.selectOnDown = previousKeys;
 				}
-				if (component.selectOnLeft == null && component.selectOnUp == null)
+				if (previousKeys.selectOnLeft == null && previousKeys.selectOnUp == null)
 				{
-					component.selectOnLeft = item.GetComponent<UIButtonKeys>();
-					component.selectOnUp = item.GetComponent<UIButtonKeys>();
+					previousKeys.selectOnLeft = item.GetComponent<UIButtonKeys>();
+					previousKeys.selectOnUp = item.GetComponent<UIButtonKeys>();
 				}
 			}
-			gameObject = item;
+			previous = item;
 		}
-		foreach (GameObject item2 in list)
+		foreach (GameObject button in buttons)
 		{
-			if (item2.collider.enabled)
+			if (button.collider.enabled)
 			{
-				Debug.Log("Activew: " + item2.name);
-				item2.GetComponent<UIButtonKeys>().startsSelected = true;
-				item2.GetComponent<UIButtonKeys>().enabled = false;
-				item2.GetComponent<UIButtonKeys>().enabled = true;
+				Debug.Log("Activew: " + button.name);
+				button.GetComponent<UIButtonKeys>().startsSelected = true;
+				button.GetComponent<UIButtonKeys>().enabled = false;
+				button.GetComponent<UIButtonKeys>().enabled = true;
 				if (!NGUITools.GetActive(UICamera.selectedObject))
 				{
-					UICamera.selectedObject = item2;
+					UICamera.selectedObject = button;
 				}
 				else
 				{
-					UICamera.Notify(item2, "OnHover", true);
+					UICamera.Notify(button, "OnHover", true);
 				}
 				break;
 			}
@@ -457,16 +452,16 @@ public class IngamePopup : MonoBehaviour
 			popupShown = false;
 			popupInHidingProcess = true;
 			DisableButtons();
-			TweenAlpha.Begin(GetGameObject(), 0.3f, 0f).from = 1f;
+			TweenAlpha.Begin(GetGameObject(), ShowHideTime, 0f).from = 1f;
 			foreach (UIPanel panel in panels)
 			{
-				TweenAlpha.Begin(panel.gameObject, 0.3f, 0f);
+				TweenAlpha.Begin(panel.gameObject, ShowHideTime, 0f);
 			}
 			// The popup rises by ShowHidePositionClose, capped at screenHeight. Example: from y =
 			// 0 it ends at y = 100.
-			TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), 0.3f, new Vector3(base.transform.localPosition.x, Mathf.Min(base.transform.localPosition.y + ShowHidePositionClose, GuiBase.screenHeight), base.transform.localPosition.z));
+			TweenPosition tweenPosition = TweenPosition.Begin(GetGameObject(), ShowHideTime, new Vector3(base.transform.localPosition.x, Mathf.Min(base.transform.localPosition.y + ShowHidePositionClose, GuiBase.screenHeight), base.transform.localPosition.z));
 			tweenPosition.from = base.transform.localPosition;
-			tweenPosition.method = UITweener.Method.EaseIn;
+			tweenPosition.method = CloseMethod;
 			// Set replaces any earlier finish handler. A repeated call during hiding therefore
 			// runs these steps once, with the latest close flag.
 			EventDelegate.Set(tweenPosition.onFinished, delegate
@@ -546,21 +541,21 @@ public class IngamePopup : MonoBehaviour
 		{
 			// Takes the last popup that is shown and not hiding. A popup can be counted as shown
 			// while hiding, so the check below is still needed.
-			IngamePopup ingamePopup = popups[popups.Count - 1];
+			IngamePopup topPopup = popups[popups.Count - 1];
 			foreach (IngamePopup popup in popups)
 			{
 				if (popup.popupShown && !popup.popupInHidingProcess)
 				{
-					ingamePopup = popup;
+					topPopup = popup;
 				}
 			}
-			if (!ingamePopup.popupShown || ingamePopup.popupInHidingProcess)
+			if (!topPopup.popupShown || topPopup.popupInHidingProcess)
 			{
-				return 500;
+				return PopupStartDepth;
 			}
-			return ingamePopup.mainPopupPanel.depth;
+			return topPopup.mainPopupPanel.depth;
 		}
-		return 500;
+		return PopupStartDepth;
 	}
 
 	private static void CloseLast()
@@ -607,15 +602,15 @@ public class IngamePopup : MonoBehaviour
 		{
 			return 0;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (IngamePopup popup in popups)
 		{
 			if (popup.popupShown)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static IngamePopup GetLastVisiblePopup()
