@@ -2339,11 +2339,11 @@ public partial class IntegrationService : SingletonScript, IntegrationCallback, 
     /// </summary>
     public bool ConvertRubiestoStarsWithBonus(int starKey)
     {
-        int rubyCost;
+        int starCount;
 
-        if (RubySetup.StarsExchangeRatesDict.TryGetValue(starKey, out rubyCost))
+        if (RubySetup.StarsExchangeRatesDict.TryGetValue(starKey, out starCount))
         {
-            if (Consume(WealthType.RUBIES, rubyCost, TransactionType.PurchaseStars))
+            if (Consume(WealthType.RUBIES, starCount, TransactionType.PurchaseStars))
             {
                 return true;
             }
