@@ -240,11 +240,11 @@ public class GameLogic : MonoBehaviour
         bool success = false;
         // Up to 300 attempts. Each attempt pulls every shufflable candy out of its cell, deals
         // them back in random order, and stops at the first layout with at least one legal swap.
-        for (int l = 0; l < 300; l++)
+        for (int attempt = 0; attempt < 300; attempt++)
         {
-            Debug.Log("Shuffle " + l);
+            Debug.Log("Shuffle " + attempt);
             List<CandyObject> candies = new List<CandyObject>();
-            List<Cell> cels = new List<Cell>();
+            List<Cell> shuffledCells = new List<Cell>();
             Cell[,] cells = this.cells;
             int rows = cells.GetLength(0);
             int columns = cells.GetLength(1);
@@ -257,7 +257,7 @@ public class GameLogic : MonoBehaviour
                     if (cell.CanShuffle())
                     {
                         CandyObject candy = cell.candy;
-                        cels.Add(cell);
+                        shuffledCells.Add(cell);
                         candy.ClearCell();
                         candies.Add(candy);
                     }
@@ -268,7 +268,7 @@ public class GameLogic : MonoBehaviour
 
             int k = 0;
 
-            foreach (Cell cell in cels)
+            foreach (Cell cell in shuffledCells)
             {
                 if (k < candies.Count)
                 {
@@ -293,14 +293,11 @@ public class GameLogic : MonoBehaviour
                 Debug.LogError("i < candies");
             }
 
-            Cell[,] cells2 = this.cells;
-            int rows2 = cells2.GetLength(0);
-            int columns2 = cells2.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < columns2; j++)
+                for (int j = 0; j < columns; j++)
                 {
-                    Cell cell = cells2[i, j];
+                    Cell cell = cells[i, j];
                     CandyObject candy = cell.candy;
                     if (candy != null && candy.CanMove())
                     {
@@ -349,14 +346,14 @@ public class GameLogic : MonoBehaviour
         do
         {
             ready = true;
-            Cell[,] cells3 = this.cells;
-            int rows3 = cells3.GetLength(0);
-            int columns3 = cells3.GetLength(1);
-            for (int i = 0; i < rows3; i++)
+            Cell[,] cells = this.cells;
+            int rows = cells.GetLength(0);
+            int columns = cells.GetLength(1);
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < columns3; j++)
+                for (int j = 0; j < columns; j++)
                 {
-                    Cell cell = cells3[i, j];
+                    Cell cell = cells[i, j];
                     ready = ready && (cell.candy == null || cell.candy.Ready);
                 }
             }
