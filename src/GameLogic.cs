@@ -575,7 +575,7 @@ public class GameLogic : MonoBehaviour
         {
             // Time stops while the game is over, the timer is locked (during a reshuffle) or a
             // popup is open. After BoosterTimeFreeze, 10 real seconds add only 5 to passedTime.
-            passedTime = passedTime + Time.deltaTime*(float) timerScale;
+            passedTime = passedTime + Time.deltaTime*timerScale;
         }
 
         Cheats();
@@ -687,11 +687,9 @@ public class GameLogic : MonoBehaviour
             }
         }
 
-        List<List<CandyObject>> comsNew = possibleComs;
-
-        if (comsNew.Count > 0)
+        if (possibleComs.Count > 0)
         {
-            hint = comsNew[Random.Range(0, comsNew.Count)];
+            hint = possibleComs[Random.Range(0, possibleComs.Count)];
 
             UpdateHint();
 
