@@ -950,9 +950,9 @@ public class GameLogic : MonoBehaviour
             var possibleCandies = new List<NormalCandy>();
 
             Cell[,] cells = The.gameLogic.cells;
-            int rows2 = cells.GetLength(0);
+            int rowCount = cells.GetLength(0);
             int columns = cells.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rowCount; i++)
             {
                 for (int j = 0; j < columns; j++)
                 {
@@ -1593,9 +1593,9 @@ public class GameLogic : MonoBehaviour
         var possibleCandies = new List<BaseColorCandy>();
 
         Cell[,] cells = The.gameLogic.cells;
-        int rows2 = cells.GetLength(0);
+        int rows = cells.GetLength(0);
         int columns = cells.GetLength(1);
-        for (int i = 0; i < rows2; i++)
+        for (int i = 0; i < rows; i++)
         {
             for (int j = 0; j < columns; j++)
             {
@@ -1640,15 +1640,15 @@ public class GameLogic : MonoBehaviour
 
         var newCandies = new List<CandyObject>();
 
-        for (int i1 = 0; i1 < count; i1++)
+        for (int jokerIndex = 0; jokerIndex < count; jokerIndex++)
         {
 
             var possibleCandies = new List<BaseColorCandy>();
 
             Cell[,] cells = The.gameLogic.cells;
-            int rows2 = cells.GetLength(0);
+            int rows = cells.GetLength(0);
             int columns = cells.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rows; i++)
             {
                 for (int j = 0; j < columns; j++)
                 {
