@@ -1130,7 +1130,7 @@ public class GameLogic : MonoBehaviour
         Debug.Log("MayLose");
 
         Lock();
-        var onSucces = new System.Action(delegate
+        var onBuyPopupClosed = new System.Action(delegate
         {
             Unlock();
 
@@ -1148,7 +1148,7 @@ public class GameLogic : MonoBehaviour
             )
             ;
 
-        var onCancel2 = new System.Action(delegate
+        var onSpellPopupClosed = new System.Action(delegate
         {
             Unlock();
 
@@ -1166,11 +1166,11 @@ public class GameLogic : MonoBehaviour
         // popup.
         if (Session.GetPlayer().CanCastNow(spell))
         {
-            GuiBase.ShowSpellPopup(spell, onCancel2);
+            GuiBase.ShowSpellPopup(spell, onSpellPopupClosed);
         }
         else
         {
-            GuiBase.ShowBuySpellPopup(spell, false, onSucces);
+            GuiBase.ShowBuySpellPopup(spell, false, onBuyPopupClosed);
         }
     }
 
