@@ -1828,26 +1828,26 @@ public class GameLogic : MonoBehaviour
 
     #region Support
 
-    public static string GetSpriteCell(CellKind startItem, ColorKind startColor = ColorKind.Random)
+    public static string GetSpriteCell(CellKind cellKind, ColorKind startColor = ColorKind.Random)
     {
-        switch (startItem)
+        switch (cellKind)
         {
             case CellKind.Normal:
                 return "Block";
             case CellKind.Jelly:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly2:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly3:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly4:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Chocolate:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Creme:
-                return startItem.ToString();
+                return cellKind.ToString();
             default:
-                Debug.LogError("Unknown start item:" + startItem);
+                Debug.LogError("Unknown start item:" + cellKind);
                 return string.Empty;
         }
     }
