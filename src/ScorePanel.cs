@@ -26,8 +26,8 @@ public class ScorePanel : MonoBehaviour
         int currentScore = (int)The.gameLogic.score;
         int targetScore = The.Level.TargetScore;
 
-        float star2Score = targetScore * 1.25f;
-        float star3Score = targetScore * 1.50f;
+        float star2Score = targetScore * LevelConfig.SecondStarKoef;
+        float star3Score = targetScore * LevelConfig.ThirdStarKoef;
 
         score.text = currentScore.ToString();
 
