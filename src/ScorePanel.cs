@@ -35,23 +35,23 @@ public class ScorePanel : MonoBehaviour
 
         if (progressBar != null)
         {
-            float maxScore1 = currentScore/star3Score;
-            float maxScore2 = targetScore/star3Score;
-            float maxScore3 = star2Score/star3Score;
-            float maxScore4 = star3Score/star3Score;
+            float scoreFraction = currentScore/star3Score;
+            float star1Fraction = targetScore/star3Score;
+            float star2Fraction = star2Score/star3Score;
+            float star3Fraction = star3Score/star3Score;
             // Capped at MaxWidth once the score passes the three-star threshold.
-            progressBar.width = (int)Mathf.Min(MaxWidth, MaxWidth*maxScore1);
-            star1.transform.localPosition = new Vector3(MaxWidth*maxScore2, star1.transform.localPosition.y, star1.transform.localPosition.z);
+            progressBar.width = (int)Mathf.Min(MaxWidth, MaxWidth*scoreFraction);
+            star1.transform.localPosition = new Vector3(MaxWidth*star1Fraction, star1.transform.localPosition.y, star1.transform.localPosition.z);
             // All stars share star1's y and z.
-            star2.transform.localPosition = new Vector3(MaxWidth*maxScore3, star1.transform.localPosition.y, star1.transform.localPosition.z);
-            star3.transform.localPosition = new Vector3(MaxWidth*maxScore4, star1.transform.localPosition.y, star1.transform.localPosition.z);
+            star2.transform.localPosition = new Vector3(MaxWidth*star2Fraction, star1.transform.localPosition.y, star1.transform.localPosition.z);
+            star3.transform.localPosition = new Vector3(MaxWidth*star3Fraction, star1.transform.localPosition.y, star1.transform.localPosition.z);
         }
 
         if (progressBarFilled != null)
         {
-            float maxScore1 = currentScore / star3Score;
+            float scoreFraction = currentScore / star3Score;
             // Mathf.Lerp clamps t, so the fill stays between 0 and 1.
-            progressBarFilled.fillAmount = Mathf.Lerp(0f, 1f, maxScore1);
+            progressBarFilled.fillAmount = Mathf.Lerp(0f, 1f, scoreFraction);
 
         }
     }
