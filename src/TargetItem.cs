@@ -109,13 +109,13 @@ public class TargetItem : MonoBehaviour
 		}
 		// Centres the row on zero: with size 120 and three items, i = 0, 1 and 2 land at -120, 0
 		// and 120.
-		base.transform.localPosition = new Vector3((float)(this.size * i) - (float)(total - 1) / 2f * (float)this.size, 0f, 0f);
+		base.transform.localPosition = new Vector3(this.size * i - (total - 1) / 2f * this.size, 0f, 0f);
 		if (total >= 4)
 		{
 			// Shrinks the whole panel rather than this item; for example, five targets give a
 			// scale of 0.8.
-			float num = 4f / (float)total;
-			this.panel.transform.localScale = Vector3.one * num;
+			float scale = 4f / total;
+			this.panel.transform.localScale = Vector3.one * scale;
 		}
 	}
 
