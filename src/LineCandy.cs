@@ -225,25 +225,25 @@ public class LineCandy : ColorCandy {
 
 		if (orientation == LineCandyOrientation.Horizontal) {
 			
-			GameObject gameObj1 = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
+			GameObject wave = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
 			// Every wave lives 1 s. Each is moved 18 units over 8 s, so only the first part of
 			// that travel is ever shown.
-			Destroy (gameObj1, 1f);
-			iTween.MoveBy(gameObj1, new Vector3(18, 0, 0), 8f);
+			Destroy (wave, 1f);
+			iTween.MoveBy(wave, new Vector3(18, 0, 0), 8f);
 
-			GameObject gameObj2 = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
-			gameObj2.transform.localEulerAngles = new Vector3(0, 0, 180);
-			Destroy (gameObj2, 1f);
-			iTween.MoveBy(gameObj2, new Vector3(18, 0, 0), 8f);
+			GameObject mirroredWave = (GameObject)Instantiate (wide ? GamePrefabs.instance.horWideWavePrefab : GamePrefabs.instance.horWavePrefab, transform.position, Quaternion.identity);
+			mirroredWave.transform.localEulerAngles = new Vector3(0, 0, 180);
+			Destroy (mirroredWave, 1f);
+			iTween.MoveBy(mirroredWave, new Vector3(18, 0, 0), 8f);
 		} else {
-			GameObject gameObj1 = (GameObject)Instantiate (wide ? GamePrefabs.instance.verWideWavePrefab : GamePrefabs.instance.verWavePrefab, transform.position, Quaternion.identity);
-			Destroy (gameObj1, 1f);
-			iTween.MoveBy(gameObj1, new Vector3(0, 18, 0), 8f);
+			GameObject wave = (GameObject)Instantiate (wide ? GamePrefabs.instance.verWideWavePrefab : GamePrefabs.instance.verWavePrefab, transform.position, Quaternion.identity);
+			Destroy (wave, 1f);
+			iTween.MoveBy(wave, new Vector3(0, 18, 0), 8f);
 
-			GameObject gameObj2 = (GameObject)Instantiate (wide ? GamePrefabs.instance.verWideWavePrefab : GamePrefabs.instance.verWavePrefab, transform.position, Quaternion.identity);
-			gameObj2.transform.localEulerAngles = new Vector3(0, 0, 180);
-			Destroy (gameObj2, 1f);
-			iTween.MoveBy(gameObj2, new Vector3(0, 18, 0), 8f);
+			GameObject mirroredWave = (GameObject)Instantiate (wide ? GamePrefabs.instance.verWideWavePrefab : GamePrefabs.instance.verWavePrefab, transform.position, Quaternion.identity);
+			mirroredWave.transform.localEulerAngles = new Vector3(0, 0, 180);
+			Destroy (mirroredWave, 1f);
+			iTween.MoveBy(mirroredWave, new Vector3(0, 18, 0), 8f);
 		}
 	}
 }
