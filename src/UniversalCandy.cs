@@ -50,13 +50,13 @@ public class UniversalCandy : CandyObject {
 		var normal = b as NormalCandy;
 		var lineCandy = b as LineCandy;
 		var fantik = b as FantikCandy;
-		var t = b as UniversalCandy;
+		var universal = b as UniversalCandy;
 		var joker = b as JokerCandy;
 
-		GameObject candy;
+		GameObject explosion;
 
 		// Effect with light. Shows where we can create new candy.
-		candy = Instantiate(GamePrefabs.instance.megaCandyExplosion, this.transform.position, Quaternion.identity) as GameObject;
+		explosion = Instantiate(GamePrefabs.instance.megaCandyExplosion, this.transform.position, Quaternion.identity) as GameObject;
 
 		if (normal) {
 			StartCoroutine(this.BurnNormal(normal.Color));
@@ -70,8 +70,8 @@ public class UniversalCandy : CandyObject {
 		} else if (fantik != null) {
 			StartCoroutine (this.BurnFantik(fantik.Color, b.Cell));
 
-		} else if (t) {
-			StartCoroutine(this.BurnUniversal(t));
+		} else if (universal) {
+			StartCoroutine(this.BurnUniversal(universal));
 		}
 		return true;
 	}
@@ -119,11 +119,11 @@ public class UniversalCandy : CandyObject {
 
 		// Delay between gem exploding.
 		// Explode candies from bottom to top.
-		Cell[,] cellsInverted = The.gameLogic.cells;
-		int rowsInv = cellsInverted.GetLength(0), colsInv = cellsInverted.GetLength(1);
-		for (int y = 0; y < rowsInv; y++) {
-			for (int x = 0; x < colsInv; x++) {
-				var cell = cellsInverted[y, x];
+		Cell[,] boardCells = The.gameLogic.cells;
+		int boardRows = boardCells.GetLength(0), boardCols = boardCells.GetLength(1);
+		for (int y = 0; y < boardRows; y++) {
+			for (int x = 0; x < boardCols; x++) {
+				var cell = boardCells[y, x];
 				var candy = cell.candy as BaseColorCandy;
 				if (candy != null && candy.FitColor(color)) {
 					// Now activate candies.
@@ -208,10 +208,10 @@ public class UniversalCandy : CandyObject {
 	/// reports ready, whatever now sits in the partner's cell is activated against this candy if
 	/// CanSwap allows it, so the combo can chain.
 	/// </summary>
-	IEnumerator BurnFantik(ColorKind color, Cell cellObj) {
+	IEnumerator BurnFantik(ColorKind color, Cell partnerCell) {
 		BlockInput();
 
-		cellObj.candy.CandyKill (burning: true, processGravity: true);
+		partnerCell.candy.CandyKill (burning: true, processGravity: true);
 
 		Cell[,] cells = The.gameLogic.cells;
 		int rows = cells.GetLength(0), cols = cells.GetLength(1);
@@ -238,8 +238,8 @@ public class UniversalCandy : CandyObject {
 
 		// Now activate the another candy which was swapped 
 		// with the candy that caused the burning.
-		if (cellObj.candy != null && CanSwap(cellObj.candy)) {
-			ActvateOnSwapPrivate(cellObj.candy);
+		if (partnerCell.candy != null && CanSwap(partnerCell.candy)) {
+			ActvateOnSwapPrivate(partnerCell.candy);
 		}
 
 		UnblockInput();
@@ -305,47 +305,47 @@ public class UniversalCandy : CandyObject {
 		// 5.
 		var spawnPos =  (pos + targetPos) * 0.5f + new Vector3 (0, 0, -1);
 
-		var objectP = (GameObject) Instantiate(GamePrefabs.instance.electricFieldPrefab, spawnPos, Quaternion.identity);
-		objectP.transform.localScale = new Vector3 (Vector2.Distance (pos, targetPos), objectP.transform.localScale.y, objectP.transform.localScale.z);
-		objectP.transform.rotation = Quaternion.LookRotation (pos - targetPos);
+		var electricField = (GameObject) Instantiate(GamePrefabs.instance.electricFieldPrefab, spawnPos, Quaternion.identity);
+		electricField.transform.localScale = new Vector3 (Vector2.Distance (pos, targetPos), electricField.transform.localScale.y, electricField.transform.localScale.z);
+		electricField.transform.rotation = Quaternion.LookRotation (pos - targetPos);
 
-		var angle = objectP.transform.localEulerAngles.x;
+		var angle = electricField.transform.localEulerAngles.x;
 		
 		// The pitch from LookRotation becomes a z angle, mirrored when the target lies to the
 		// left.
 		if (targetPos.x < pos.x)
 			angle = 180 - angle;
 		
-		objectP.transform.localEulerAngles = new Vector3 (0f, 0f, angle);
+		electricField.transform.localEulerAngles = new Vector3 (0f, 0f, angle);
 		
 		var scaleTime = 0.3f;
 
 		// Make electricity field moving.
 		UIUtils.SetTimeout (delegate() {
-			if (objectP != null) {
-				objectP.transform.localScale = new Vector3 (-objectP.transform.localScale.x, objectP.transform.localScale.y);
+			if (electricField != null) {
+				electricField.transform.localScale = new Vector3 (-electricField.transform.localScale.x, electricField.transform.localScale.y);
 			}
 		}, (int) ((scaleTime / 5) * 1000));
 		
 		UIUtils.SetTimeout (delegate() {
-			if (objectP != null) {
-				objectP.transform.localScale = new Vector3 (objectP.transform.localScale.x, -objectP.transform.localScale.y);
+			if (electricField != null) {
+				electricField.transform.localScale = new Vector3 (electricField.transform.localScale.x, -electricField.transform.localScale.y);
 			}
 		}, (int) ((scaleTime / 5 * 2) * 1000));
 		
 		UIUtils.SetTimeout (delegate() {
-			if (objectP != null) {
-				objectP.transform.localScale = new Vector3 (-objectP.transform.localScale.x, objectP.transform.localScale.y);
+			if (electricField != null) {
+				electricField.transform.localScale = new Vector3 (-electricField.transform.localScale.x, electricField.transform.localScale.y);
 			}
 		}, (int) ((scaleTime / 5 * 3) * 1000));
 		
 		UIUtils.SetTimeout (delegate() {
-			if (objectP != null) {
-				objectP.transform.localScale = new Vector3 (objectP.transform.localScale.x, -objectP.transform.localScale.y);
+			if (electricField != null) {
+				electricField.transform.localScale = new Vector3 (electricField.transform.localScale.x, -electricField.transform.localScale.y);
 			}
 		}, (int) ((scaleTime / 5 * 4) * 1000));
 		
-		Destroy (objectP, scaleTime);
+		Destroy (electricField, scaleTime);
 	}
 	
 }
