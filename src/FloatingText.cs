@@ -40,8 +40,8 @@ public class AccumulatedNumber : MonoBehaviour
 		textAnimation.SetText(string.Format(format, number), true);
 	}
 	
-	public void UpdatePosition(Vector3 vector3) {
-		textAnimation.UpdateInitialPosition(vector3);
+	public void UpdatePosition(Vector3 position) {
+		textAnimation.UpdateInitialPosition(position);
 	}
 }
 
@@ -101,32 +101,32 @@ public class TextAnimation : MonoBehaviour
 	}
 	
 	void ResetAlpha() {
-		Color targetColor = new Color(0, 0, 0, 0.3f);
-		Color targetColor2 = new Color(0, 0, 0, 0f);
+		Color effectColor = new Color(0, 0, 0, 0.3f);
+		Color clearEffectColor = new Color(0, 0, 0, 0f);
 		
-		float v = 1f;
+		float opaque = 1f;
 		
-		float v2 = 0.0f;
+		float transparent = 0.0f;
 		
-		textNgui.alpha = v;
+		textNgui.alpha = opaque;
 		
 		// The fade takes the last 0.4 s of animDuration. Its delay is animDuration minus the fade
 		// time, so the fade ends as the lifetime ends.
 		float time =  0.4f;
-		TweenAlpha alphaTween = TweenAlpha.Begin(textNgui.gameObject, time, v2);
-		alphaTween.from = v;
+		TweenAlpha alphaTween = TweenAlpha.Begin(textNgui.gameObject, time, transparent);
+		alphaTween.from = opaque;
 		alphaTween.delay = animDuration - time;			
 		
 		if(back != null)
 		{
-			TweenAlpha backAlphaTween = TweenAlpha.Begin(back.gameObject, time, v2);
+			TweenAlpha backAlphaTween = TweenAlpha.Begin(back.gameObject, time, transparent);
 			backAlphaTween.delay = animDuration - time;			
 		}
 		
 
 		TweenLabelEffectColor colorTween = 
-			TweenLabelEffectColor.Begin(textNgui.gameObject, time, targetColor2);
-		colorTween.from = targetColor;
+			TweenLabelEffectColor.Begin(textNgui.gameObject, time, clearEffectColor);
+		colorTween.from = effectColor;
 		colorTween.delay = animDuration - time;
 		        
 		// The callback is cleared after it fires, so it runs at most once even though Close can
@@ -138,8 +138,8 @@ public class TextAnimation : MonoBehaviour
 			}
 		}, true);
 		
-		textNgui.alpha = v;
-		textNgui.effectColor = targetColor;
+		textNgui.alpha = opaque;
+		textNgui.effectColor = effectColor;
 	}
 	
 	// Update is called once per frame
@@ -223,7 +223,7 @@ public class TextAnimation : MonoBehaviour
 		textNgui.gradientBottom = colors[(int)colorKind];
 	}
 	
-	public void UpdateInitialPosition(Vector3 vector3) {
-		SetPosition(vector3);
+	public void UpdateInitialPosition(Vector3 position) {
+		SetPosition(position);
 	}
 }
