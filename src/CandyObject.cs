@@ -136,20 +136,20 @@ public abstract class CandyObject : MonoBehaviour
 		{
 			// Pulses between initialScale/1.2 and initialScale*1.2, 0.8 s each way; a scale of 1
 			// swings between about 0.83 and 1.2.
-			Vector3 newScale = initialScale*1.2f;
+			Vector3 grownScale = initialScale*1.2f;
 
-			Vector3 newScale2 = initialScale/1.2f;
+			Vector3 shrunkScale = initialScale/1.2f;
 
 			Timer t = new Timer(0.8f);
 			while (!t.IsEnded())
 			{
-				transform.localScale = Vector3.Lerp(newScale2, newScale, t.GetCompletePercent());
+				transform.localScale = Vector3.Lerp(shrunkScale, grownScale, t.GetCompletePercent());
 				yield return null;
 			}
 			t = new Timer(0.8f);
 			while (!t.IsEnded())
 			{
-				transform.localScale = Vector3.Lerp(newScale, newScale2, t.GetCompletePercent());
+				transform.localScale = Vector3.Lerp(grownScale, shrunkScale, t.GetCompletePercent());
 				yield return null;
 			}
 			yield return null;
@@ -232,7 +232,7 @@ public abstract class CandyObject : MonoBehaviour
 	{
 		// Runs on arrival. It checks for matches at once only if the piece will stay; if it may
 		// fall on, the check is deferred.
-		Action x = () =>
+		Action onArrival = () =>
 		{
 			SetReadyTrue();
 			transform.localPosition = Cell.position;
@@ -256,16 +256,16 @@ public abstract class CandyObject : MonoBehaviour
 			SetReadyFalse();
 			if (forced)
 			{
-				StartCoroutine(Fly(x, Cell.position - transform.localPosition));
+				StartCoroutine(Fly(onArrival, Cell.position - transform.localPosition));
 			}
 			else
 			{
-				StartCoroutine(Drop(bounce, x, Cell.position - transform.localPosition));
+				StartCoroutine(Drop(bounce, onArrival, Cell.position - transform.localPosition));
 			}
 		}
 		else
 		{
-			x();
+			onArrival();
 		}
 	}
 
