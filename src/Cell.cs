@@ -261,8 +261,8 @@ public class Cell
 
         GameObject candy_prefabs = GamePrefabs.instance.Harvest[(int)color.Value - 1];
         GameObject candy_object = The.gameLogic.AddChild(candy_prefabs, newPosition != null ? newPosition.Value : position);
-        HarvestCandy normal_candy = candy_object.AddComponent<HarvestCandy>();
-        normal_candy.ManualStart(this, color.Value);
+        HarvestCandy harvest_candy = candy_object.AddComponent<HarvestCandy>();
+        harvest_candy.ManualStart(this, color.Value);
     }
 
     public void AddFantikCandy(ColorKind? color, Vector3? newPosition, bool silent)
