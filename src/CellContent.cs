@@ -17,10 +17,10 @@ public abstract class CellContent : MonoBehaviour
 	public abstract void OnNeighbourKilled();
 	public abstract void ClearContent();
 
-	public virtual void ManualStart(Cell cell1)
+	public virtual void ManualStart(Cell newCell)
 	{
-		name = string.Format("{0} ({1}x{2}){3}", GetType().Name, cell1.column, cell1.row, nameIndex++);
-		cell = cell1;
+		name = string.Format("{0} ({1}x{2}){3}", GetType().Name, newCell.column, newCell.row, nameIndex++);
+		cell = newCell;
 		// Added so touches on the obstacle reach the candy underneath.
 		gameObject.AddComponent<CellContentTouch>();
 	}
@@ -39,9 +39,9 @@ public abstract class CellContent : MonoBehaviour
 public abstract class AbstractJelly : CellContent
 {
 
-    public override void ManualStart(Cell cell1)
+    public override void ManualStart(Cell newCell)
     {
-        base.ManualStart(cell1);
+        base.ManualStart(newCell);
         // Every jelly layer and creme counts as one jelly; Kill decrements it again, so replacing
         // a layer keeps the total unchanged.
         The.gameLogic.TotalNoOfJellies++;
@@ -193,9 +193,9 @@ public class Chocolate : CellContent
     /// </summary>
     private static bool anyChocolateKilled;
 
-    public override void ManualStart(Cell cell1)
+    public override void ManualStart(Cell newCell)
     {
-        base.ManualStart(cell1);
+        base.ManualStart(newCell);
         The.gameLogic.TotalNoOfChocolate++;
         SoundUtils.PlaySound(SoundFxManager.instance.ChocolateSpawn, 1f);
     }
