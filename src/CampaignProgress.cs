@@ -69,14 +69,14 @@ public class CampaignProgress
         PintHelper.PushMemberName("levelProgress");
         if (levelProgress != null)
         {
-            var obj1 = new JsonObject();
+            var levelProgressJson = new JsonObject();
             foreach (var kvp in levelProgress)
             {
                 PintHelper.PushMemberName(kvp.Key.ToString());
-                obj1.Add(kvp.Key.ToString(), kvp.Value.SerializeJson());
+                levelProgressJson.Add(kvp.Key.ToString(), kvp.Value.SerializeJson());
                 PintHelper.PopMemberName();
             }
-            o.Add("levelProgress", obj1);
+            o.Add("levelProgress", levelProgressJson);
         }
         PintHelper.PopMemberName();
 
