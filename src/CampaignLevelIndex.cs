@@ -28,15 +28,15 @@ public class CampaignLevelIndex
 	 * Using campaign index - return level index with respect to campaign shift
 	 **/
 
-    public static int GetLevelNumber(Campaign campaign1, int i)
+    public static int GetLevelNumber(Campaign campaign, int levelIndex)
     {
         // A global level number. For example, campaign 2 level 3 gives (2 - 1) * 25 + 3 = 28.
-        return (campaign1.CampaignToInt() - 1)*MaxLevelsPerCampaign + i;
+        return (campaign.CampaignToInt() - 1)*MaxLevelsPerCampaign + levelIndex;
     }
 
-    private Campaign GetPrevCampaign(Campaign campaign1)
+    private Campaign GetPrevCampaign(Campaign campaign)
     {
-        switch (campaign1)
+        switch (campaign)
         {
             case Campaign.SecondCampaign:
                 return Campaign.FirstCampaign;
