@@ -55,13 +55,13 @@ public class CandyObjectTouch : MonoBehaviour {
 			return;
 		}
 
-		Vector3 t = GetMouseOffset();
+		Vector3 offset = GetMouseOffset();
 		// The direction is fixed once the pointer moves more than 0.2 board units and stays fixed
 		// until release. The larger axis wins, and ties go vertical. Board y is negated, so an
 		// upward drag gives sy = -1.
-		if (!choosen && t.magnitude > 0.2f) {
-			float x = t.x;
-			float y = -t.y;
+		if (!choosen && offset.magnitude > 0.2f) {
+			float x = offset.x;
+			float y = -offset.y;
 			choosen = true;
 			if (Mathf.Abs(x) > Mathf.Abs(y))
 			{
@@ -88,10 +88,10 @@ public class CandyObjectTouch : MonoBehaviour {
 			CandyObject neighbour = candy.GetNeighbour(sx, sy);
 			if (neighbour && neighbour.CanMove()) {
 				// f is the drag length along the chosen direction: 0 keeps both candies in their
-				// cells and 1 shows them fully swapped. Example: sx = 1 and t.x = 0.4 give f =
+				// cells and 1 shows them fully swapped. Example: sx = 1 and offset.x = 0.4 give f =
 				// 0.4.
-				float x = sx * t.x;
-				float y = -sy * t.y;
+				float x = sx * offset.x;
+				float y = -sy * offset.y;
 				
 				SwapTween(candy, neighbour, x + y);
 			}
@@ -112,23 +112,23 @@ public class CandyObjectTouch : MonoBehaviour {
 
 		candy.UnSelectMe ();		
 		
-		bool Activate = false;
+		bool swapped = false;
 		
 		if (choosen) {
 			CandyObject neighbour = candy.GetNeighbour(sx, sy);
 			if (neighbour != null) {
-				Vector3 t = GetMouseOffset();
-				float x = sx * t.x;
-				float y = -sy * t.y;
+				Vector3 offset = GetMouseOffset();
+				float x = sx * offset.x;
+				float y = -sy * offset.y;
 				float f = x + y;
 				
 				// A release more than 0.1 along the direction attempts the swap; a shorter drag or
 				// a rejected swap sends both candies back.
 				if (f > 0.1f) {
-					Activate = The.gameLogic.Swap (candy, neighbour);
+					swapped = The.gameLogic.Swap (candy, neighbour);
 				}
 				
-				if (!Activate) {
+				if (!swapped) {
 					neighbour.NormalizePosition (null, false, true);
 				} else {
 					SoundUtils.PlaySound (SoundFxManager.instance.ShiftTheGem, 1f);
@@ -136,7 +136,7 @@ public class CandyObjectTouch : MonoBehaviour {
 			}
 		}
 
-		if (!Activate) {
+		if (!swapped) {
 			candy.NormalizePosition (null, false, true);
 			The.gameLogic.ResetHintTimer();
 			SoundUtils.PlaySound (SoundFxManager.instance.wrongMoveSound, 1);
