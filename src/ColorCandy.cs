@@ -4,8 +4,7 @@ public abstract class ColorCandy : BaseColorCandy
 
 	protected override bool CanBurnLine()
 	{
-		ColorKind checkedColor = Color;
-		int lineLength = GetMaxLine(checkedColor, true);
+		int lineLength = GetMaxLine(Color, true);
 		// The +1 counts this piece, so GetMaxLine returning 2 makes a line of three.
 		return 1 + lineLength >= 3;
 	}
