@@ -104,11 +104,11 @@ public class LevelConfig : MonoBehaviour
     {
         ItemKind kind = candyObject.GetKind();
         ColorKind color = candyObject.GetColor();
-        foreach (var pair in TargetCandies)
+        foreach (var targetCandy in TargetCandies)
         {
-            if (pair.Fit(kind, color))
+            if (targetCandy.Fit(kind, color))
             {
-                if (func != null) { func(pair); }
+                if (func != null) { func(targetCandy); }
                 return true;
             }
         }
