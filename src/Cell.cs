@@ -272,10 +272,10 @@ public class Cell
             color = The.gameLogic.GetRandomColor();
         }
 
-        GameObject gameObject = The.gameLogic.AddChild(GamePrefabs.instance.fantikPrefabs[(int)color.Value - 1], newPosition != null ? newPosition.Value : position);
+        GameObject fantik_object = The.gameLogic.AddChild(GamePrefabs.instance.fantikPrefabs[(int)color.Value - 1], newPosition != null ? newPosition.Value : position);
         // Unlike the other kinds, the fantik component must already exist on the prefab; it is
         // fetched, not added.
-        FantikCandy fantik_candy = gameObject.GetComponent<FantikCandy>();
+        FantikCandy fantik_candy = fantik_object.GetComponent<FantikCandy>();
         fantik_candy.ManualStart(this, color.Value, silent);
     }
 
