@@ -261,8 +261,8 @@ public class Cell
 
         GameObject candy_prefabs = GamePrefabs.instance.Harvest[(int)color.Value - 1];
         GameObject candy_object = The.gameLogic.AddChild(candy_prefabs, newPosition != null ? newPosition.Value : position);
-        HarvestCandy normal_candy = candy_object.AddComponent<HarvestCandy>();
-        normal_candy.ManualStart(this, color.Value);
+        HarvestCandy harvest_candy = candy_object.AddComponent<HarvestCandy>();
+        harvest_candy.ManualStart(this, color.Value);
     }
 
     public void AddFantikCandy(ColorKind? color, Vector3? newPosition, bool silent)
@@ -272,10 +272,10 @@ public class Cell
             color = The.gameLogic.GetRandomColor();
         }
 
-        GameObject gameObject = The.gameLogic.AddChild(GamePrefabs.instance.fantikPrefabs[(int)color.Value - 1], newPosition != null ? newPosition.Value : position);
+        GameObject fantik_object = The.gameLogic.AddChild(GamePrefabs.instance.fantikPrefabs[(int)color.Value - 1], newPosition != null ? newPosition.Value : position);
         // Unlike the other kinds, the fantik component must already exist on the prefab; it is
         // fetched, not added.
-        FantikCandy fantik_candy = gameObject.GetComponent<FantikCandy>();
+        FantikCandy fantik_candy = fantik_object.GetComponent<FantikCandy>();
         fantik_candy.ManualStart(this, color.Value, silent);
     }
 

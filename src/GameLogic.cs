@@ -240,11 +240,11 @@ public class GameLogic : MonoBehaviour
         bool success = false;
         // Up to 300 attempts. Each attempt pulls every shufflable candy out of its cell, deals
         // them back in random order, and stops at the first layout with at least one legal swap.
-        for (int l = 0; l < 300; l++)
+        for (int attempt = 0; attempt < 300; attempt++)
         {
-            Debug.Log("Shuffle " + l);
+            Debug.Log("Shuffle " + attempt);
             List<CandyObject> candies = new List<CandyObject>();
-            List<Cell> cels = new List<Cell>();
+            List<Cell> shuffledCells = new List<Cell>();
             Cell[,] cells = this.cells;
             int rows = cells.GetLength(0);
             int columns = cells.GetLength(1);
@@ -257,7 +257,7 @@ public class GameLogic : MonoBehaviour
                     if (cell.CanShuffle())
                     {
                         CandyObject candy = cell.candy;
-                        cels.Add(cell);
+                        shuffledCells.Add(cell);
                         candy.ClearCell();
                         candies.Add(candy);
                     }
@@ -268,7 +268,7 @@ public class GameLogic : MonoBehaviour
 
             int k = 0;
 
-            foreach (Cell cell in cels)
+            foreach (Cell cell in shuffledCells)
             {
                 if (k < candies.Count)
                 {
@@ -293,14 +293,11 @@ public class GameLogic : MonoBehaviour
                 Debug.LogError("i < candies");
             }
 
-            Cell[,] cells2 = this.cells;
-            int rows2 = cells2.GetLength(0);
-            int columns2 = cells2.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < columns2; j++)
+                for (int j = 0; j < columns; j++)
                 {
-                    Cell cell = cells2[i, j];
+                    Cell cell = cells[i, j];
                     CandyObject candy = cell.candy;
                     if (candy != null && candy.CanMove())
                     {
@@ -349,14 +346,14 @@ public class GameLogic : MonoBehaviour
         do
         {
             ready = true;
-            Cell[,] cells3 = this.cells;
-            int rows3 = cells3.GetLength(0);
-            int columns3 = cells3.GetLength(1);
-            for (int i = 0; i < rows3; i++)
+            Cell[,] cells = this.cells;
+            int rows = cells.GetLength(0);
+            int columns = cells.GetLength(1);
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < columns3; j++)
+                for (int j = 0; j < columns; j++)
                 {
-                    Cell cell = cells3[i, j];
+                    Cell cell = cells[i, j];
                     ready = ready && (cell.candy == null || cell.candy.Ready);
                 }
             }
@@ -578,7 +575,7 @@ public class GameLogic : MonoBehaviour
         {
             // Time stops while the game is over, the timer is locked (during a reshuffle) or a
             // popup is open. After BoosterTimeFreeze, 10 real seconds add only 5 to passedTime.
-            passedTime = passedTime + Time.deltaTime*(float) timerScale;
+            passedTime = passedTime + Time.deltaTime*timerScale;
         }
 
         Cheats();
@@ -690,11 +687,9 @@ public class GameLogic : MonoBehaviour
             }
         }
 
-        List<List<CandyObject>> comsNew = possibleComs;
-
-        if (comsNew.Count > 0)
+        if (possibleComs.Count > 0)
         {
-            hint = comsNew[Random.Range(0, comsNew.Count)];
+            hint = possibleComs[Random.Range(0, possibleComs.Count)];
 
             UpdateHint();
 
@@ -955,9 +950,9 @@ public class GameLogic : MonoBehaviour
             var possibleCandies = new List<NormalCandy>();
 
             Cell[,] cells = The.gameLogic.cells;
-            int rows2 = cells.GetLength(0);
+            int rowCount = cells.GetLength(0);
             int columns = cells.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rowCount; i++)
             {
                 for (int j = 0; j < columns; j++)
                 {
@@ -1135,7 +1130,7 @@ public class GameLogic : MonoBehaviour
         Debug.Log("MayLose");
 
         Lock();
-        var onSucces = new System.Action(delegate
+        var onBuyPopupClosed = new System.Action(delegate
         {
             Unlock();
 
@@ -1153,7 +1148,7 @@ public class GameLogic : MonoBehaviour
             )
             ;
 
-        var onCancel2 = new System.Action(delegate
+        var onSpellPopupClosed = new System.Action(delegate
         {
             Unlock();
 
@@ -1171,11 +1166,11 @@ public class GameLogic : MonoBehaviour
         // popup.
         if (Session.GetPlayer().CanCastNow(spell))
         {
-            GuiBase.ShowSpellPopup(spell, onCancel2);
+            GuiBase.ShowSpellPopup(spell, onSpellPopupClosed);
         }
         else
         {
-            GuiBase.ShowBuySpellPopup(spell, false, onSucces);
+            GuiBase.ShowBuySpellPopup(spell, false, onBuyPopupClosed);
         }
     }
 
@@ -1598,9 +1593,9 @@ public class GameLogic : MonoBehaviour
         var possibleCandies = new List<BaseColorCandy>();
 
         Cell[,] cells = The.gameLogic.cells;
-        int rows2 = cells.GetLength(0);
+        int rows = cells.GetLength(0);
         int columns = cells.GetLength(1);
-        for (int i = 0; i < rows2; i++)
+        for (int i = 0; i < rows; i++)
         {
             for (int j = 0; j < columns; j++)
             {
@@ -1645,15 +1640,15 @@ public class GameLogic : MonoBehaviour
 
         var newCandies = new List<CandyObject>();
 
-        for (int i1 = 0; i1 < count; i1++)
+        for (int jokerIndex = 0; jokerIndex < count; jokerIndex++)
         {
 
             var possibleCandies = new List<BaseColorCandy>();
 
             Cell[,] cells = The.gameLogic.cells;
-            int rows2 = cells.GetLength(0);
+            int rows = cells.GetLength(0);
             int columns = cells.GetLength(1);
-            for (int i = 0; i < rows2; i++)
+            for (int i = 0; i < rows; i++)
             {
                 for (int j = 0; j < columns; j++)
                 {
@@ -1833,26 +1828,26 @@ public class GameLogic : MonoBehaviour
 
     #region Support
 
-    public static string GetSpriteCell(CellKind startItem, ColorKind startColor = ColorKind.Random)
+    public static string GetSpriteCell(CellKind cellKind, ColorKind startColor = ColorKind.Random)
     {
-        switch (startItem)
+        switch (cellKind)
         {
             case CellKind.Normal:
                 return "Block";
             case CellKind.Jelly:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly2:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly3:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Jelly4:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Chocolate:
-                return startItem.ToString();
+                return cellKind.ToString();
             case CellKind.Creme:
-                return startItem.ToString();
+                return cellKind.ToString();
             default:
-                Debug.LogError("Unknown start item:" + startItem);
+                Debug.LogError("Unknown start item:" + cellKind);
                 return string.Empty;
         }
     }
